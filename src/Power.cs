@@ -1,0 +1,67 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+public class Power : MonoBehaviour
+{
+    public MeshFilter meshFilter;
+    public List<Mesh> powerMeshs;
+
+    #region Unity Function
+    void Start()
+    {
+        isCollidered = false;
+        // The mesh is picked only in Start, once per instance. An empty list leaves the mesh
+        // already on the filter.
+        if (powerMeshs.Count>0)
+        {
+            meshFilter.mesh = powerMeshs[Random.Range(0, powerMeshs.Count)];
+        }
+    }
+
+    void OnEnable()
+    {
+        isCollidered = false;
+    }
+
+    void Update()
+    {
+
+    }
+
+    void OnTriggerEnter(Collider other)
+    {
+        if (other.tag.Equals("Player") && (!isCollidered))
+        {
+            // Scaled by 8, e.g. the default count of 1 gives 8 power.
+            GameManager.Instance.mPlayer.AddPower(count*8);
+
+            SoundManager.Instance.PlaySoundByType(GameSoundType.PickUpPower);
+            isCollidered = true;
+            Destroy(this.gameObject);
+        }
+    }
+    #endregion
+
+    #region Property Function
+    #endregion
+
+    #region GameObject Reference 
+
+    #endregion
+
+    #region Fild Attribute
+    bool isCollidered;
+    public int count = 1;
+    #endregion
+
+    #region Access Function
+    #endregion
+
+    #region General Function
+
+    #endregion
+
+    #region Common Function
+
+    #endregion
+}

@@ -1,0 +1,22 @@
+using UnityEngine;
+
+public class RandSkins : MonoBehaviour {
+
+	public GameObject[] meshes;
+
+	// Use this for initialization
+	void Start () {
+		int v = Random.Range (0, meshes.Length);
+		for (int i = 0; i < meshes.Length; ++i) {
+			meshes[i].SetActive(false);
+			if (i == v) {
+				meshes[i].SetActive(true);
+			}
+		}
+	}
+	
+	// Update is called once per frame
+	void Update () {
+	
+	}
+}
