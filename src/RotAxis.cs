@@ -1,0 +1,9 @@
+/// <summary>
+/// Local axis that RotateSelf turns about.
+/// </summary>
+public enum RotAxis
+{
+	AxisX,
+	AxisY,
+	AxisZ,
+}
