@@ -107,6 +107,7 @@ public class GamePanel : MonoBehaviour {
 	/// <param name="score">Score.</param>
 	public void UpdateScoreLable(int score){
 		mScoreLabel.text = string.Empty + score;
+		UpdateBadges(score);
 		UpdatePlayerLevelProgress(score);
 		// This runs on every score update at or past the target, not only the first one.
 		if (score >= GameManager.Instance.GetPlayerLevelData (GameManager.PlayerLevel).level_target) {

@@ -126,7 +126,7 @@ public class PlayerCtrl: Avatar {
 	}
 
 	public void PowerScore(float s){
-		
+		AddPower(powerMax * s);
 	}
 
 	public void Hurt(float v, bool isRiver = false) {
