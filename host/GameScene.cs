@@ -310,6 +310,7 @@ public static class GameScene
 	{
 		PrizeBox box = Widget<PrizeBox>(anchor, "PrizeBox");
 		box.meshScale = Tweened<TweenScale>(Obj("BoxMesh", box.transform)).GetComponent<TweenScale>();
+		box.meshScale.eventReceiver = box.gameObject; box.meshScale.callWhenFinished = "DestoryBox";   // the shake ends: the box bursts
 		Look(box.meshScale.gameObject, Vector3.one, Vector3.zero);
 		box.prizeEffect = Off(Obj("PrizeEffect", anchor)).AddComponent<ParticleSystem>();
 		box.meshGift = Obj("GiftMesh", box.transform);

@@ -796,7 +796,7 @@ public class GameManager : MonoBehaviour {
 	}
 	
 	public bool IsUnLockById(string id) {
-		if (characterData != null && characterData[id].Equals("True")) {
+		if (characterData != null && characterData[id].ToString().Equals("True")) {
 			return true;
 		}
 		return false;

@@ -81,6 +81,7 @@ public class PrizePanel : MonoBehaviour
 	{
 		characterPrefabs.Clear();
 		randSeeds = new List<string>();
+		foreach (Character c in characters) { characterPrefabs[c.id] = c; randSeeds.Add(c.id); }
 	}
 
 	public void Show()
@@ -190,8 +191,8 @@ public class PrizePanel : MonoBehaviour
 		{
 			Destroy(character.gameObject);
 		}
-		// Throws if randSeeds is empty, and characterPrefabs must hold every id that randSeeds can
-		// return.
+		// Start fills randSeeds and characterPrefabs from characters, so every id drawn has its
+		// prefab; an empty characters list makes this throw.
 		randCharacterId = randSeeds[UnityEngine.Random.Range(0, randSeeds.Count)];
 		character = (Character)Instantiate(characterPrefabs[randCharacterId]);
 		character.transform.parent = prizeBoxAncthor.transform;

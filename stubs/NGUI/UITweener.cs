@@ -1,4 +1,4 @@
-// Stand-in for NGUI's tweens (not the real library): while enabled a tween runs its factor from 0 to 1 over its duration, applies from..to (scale, position or alpha) and disables itself at the end; Reset() rewinds it.
+// Stand-in for NGUI's tweens (not the real library): while enabled a tween runs its factor from 0 to 1 over its duration, applies from..to (scale, position or alpha), disables itself at the end and sends its finish notice; Reset() rewinds it.
 using UnityEngine;
 
 /// <summary>
@@ -10,6 +10,10 @@ public abstract class UITweener : MonoBehaviour
 {
 	/// <summary>Seconds from start to end.</summary>
 	public float duration = 1f;
+
+	/// <summary>NGUI's finish notice: at the end, callWhenFinished is sent to eventReceiver (with this tween).</summary>
+	public GameObject eventReceiver;
+	public string callWhenFinished;
 
 	float mFactor;
 
@@ -32,6 +36,8 @@ public abstract class UITweener : MonoBehaviour
 			mFactor = 1f;
 			Sample(1f);
 			enabled = false;
+			if (eventReceiver != null && !string.IsNullOrEmpty(callWhenFinished))
+				eventReceiver.SendMessage(callWhenFinished, this, SendMessageOptions.DontRequireReceiver);
 		}
 		else
 		{
