@@ -52,6 +52,8 @@ public class SDKManager : MonoBehaviour {
 
 ///////////////////////////////////////////////////////// share /////////////
 	public void DF_ShareWithPic(string msg, string url, string picPath) {
+		if (!DoAndroidSdk || aJC == null) return;
+		aJC.Call("DF_ShareWithPic", msg, url, picPath);
 	}
 
 	public void UmengGameEvent(string eventKey) {
@@ -141,6 +143,13 @@ public class SDKManager : MonoBehaviour {
 	}
 
 	public void ResortProduct() {
+		if (!DoAndroidSdk || aJC == null) return;
+		aJC.Call("ResortProduct");
+	}
+
+	// UnitySendMessage carries one string: the owned product ids, comma-separated.
+	protected void ResortProductCallBack(string owned) {
+		ResortProductCallBack(new List<string>(owned.Split(new char[] {','}, System.StringSplitOptions.RemoveEmptyEntries)));
 	}
 
 	protected void ResortProductCallBack(List<string> product) {
@@ -156,6 +165,13 @@ public class SDKManager : MonoBehaviour {
 
 	public void Purchase(string productKey, bool nonConsume, int kind = 0) {
 		productKind = kind;
+		if (!DoAndroidSdk || aJC == null) return;
+		aJC.Call("Purchase", productKey, nonConsume);
+	}
+
+	// UnitySendMessage carries one string: "success|productId" or "fail|productId".
+	protected void PurchaseCallBack(string answer) {
+		PurchaseCallBack(answer.StartsWith("success|"), answer.Substring(answer.IndexOf('|') + 1));
 	}
 
 	protected void PurchaseCallBack(bool result, object callback) {
@@ -180,22 +196,29 @@ public class SDKManager : MonoBehaviour {
 	}
 
 	public bool GameServerIsConnected(){
-		return false;
+		if (!DoAndroidSdk || aJC == null) return false;
+		return aJC.Call<bool>("GameServerIsConnected");
 	}
 
 	public void GameCenterConnect(){
+		if (!DoAndroidSdk || aJC == null) return;
+		aJC.Call("GameCenterConnect");
 	}
 
 	public void GameCenterDisconnect(){
 	}
 
 	public void ShowLeaderboards(){
+		if (!DoAndroidSdk || aJC == null) return;
+		aJC.Call("ShowLeaderboards");
 	}
 
 	public void ShowLeaderboard(string leaderboardKey) {
 	}
 
 	public void SendLeaderboard(string leaderboardKey, int score) {
+		if (!DoAndroidSdk || aJC == null) return;
+		aJC.Call("SendLeaderboard", leaderboardKey, score);
 	}
 	
 	public void ShowAchievements(){
@@ -209,5 +232,7 @@ public class SDKManager : MonoBehaviour {
 	}
 
 	public void sendHelpToEmail() {
+		if (!DoAndroidSdk || aJC == null) return;
+		aJC.Call("sendHelpToEmail");
 	}
 }

@@ -130,10 +130,10 @@ namespace UnityEngine
 	/// Plugin methods: Initialize(), ShowBannerAds(), HideBannerAds(), ShowInterstitialAds(),
 	/// bool CanPlayAd(), PlayAd() -> PlayAdCallback("success" | "fail"),
 	/// Purchase(string productId, bool nonConsumable) -> PurchaseCallBack("success|productId" | "fail|productId"),
-	/// RestoreProducts() -> ResortProductCallBack(List&lt;string&gt; owned product ids),
-	/// bool IsSignedIn(), SignIn(), SignOut(), ShowLeaderboards(), ShowLeaderboard(string id),
-	/// SubmitScore(string id, int score), ShowAchievements(), UnlockAchievement(string id),
-	/// ShareWithPic(string message, string url, string picturePath), SendHelpMail().
+	/// ResortProduct() -> ResortProductCallBack("id1,id2,...": the owned product ids, comma-separated),
+	/// bool GameServerIsConnected(), GameCenterConnect(), ShowLeaderboards(), SendLeaderboard(string id, int score),
+	/// DF_ShareWithPic(string message, string url, string picturePath), sendHelpToEmail().
+	/// A Unity message carries one string, so every answer is one string.
 	/// </summary>
 	public static class AndroidPlugin
 	{
@@ -141,14 +141,14 @@ namespace UnityEngine
 		public static bool AdAvailable;
 		/// <summary>Test hook: purchases are paid.</summary>
 		public static bool PurchasePaid;
-		/// <summary>Test hook: signed in to the game service (SignIn sets it).</summary>
+		/// <summary>Test hook: signed in to the game service (GameCenterConnect sets it).</summary>
 		public static bool SignedIn;
-		/// <summary>Test hook: the products the store reports owned (RestoreProducts); a paid non-consumable purchase adds to it.</summary>
+		/// <summary>Test hook: the products the store reports owned (ResortProduct); a paid non-consumable purchase adds to it.</summary>
 		public static readonly List<string> OwnedProducts = new List<string>();
 		/// <summary>Test hook: every call the game made into Java since the last reset, in order.</summary>
 		public static readonly List<AndroidCall> Calls = new List<AndroidCall>();
 
-		static readonly List<KeyValuePair<string, object>> s_pending = new List<KeyValuePair<string, object>>();
+		static readonly List<KeyValuePair<string, string>> s_pending = new List<KeyValuePair<string, string>>();
 
 		static AndroidPlugin()
 		{
@@ -175,9 +175,9 @@ namespace UnityEngine
 		}
 
 		/// <summary>Queues an answer to the object "SDKManager", as UnitySendMessage does.</summary>
-		internal static void Answer(string method, object arg)
+		internal static void Answer(string method, string arg)
 		{
-			s_pending.Add(new KeyValuePair<string, object>(method, arg));
+			s_pending.Add(new KeyValuePair<string, string>(method, arg));
 		}
 
 		static void Deliver()
@@ -187,8 +187,7 @@ namespace UnityEngine
 			s_pending.Clear();
 			foreach (var a in answers)
 			{
-				string shown = a.Value is List<string> list ? "[" + string.Join(", ", list) + "]" : Convert.ToString(a.Value);
-				Debug.Log("[Android] UnitySendMessage(SDKManager, " + a.Key + ", " + shown + ")");
+				Debug.Log("[Android] UnitySendMessage(SDKManager, " + a.Key + ", " + a.Value + ")");
 				GameObject target = GameObject.Find("SDKManager");
 				if (target == null) Debug.Log("[Android] SendMessage: object SDKManager not found");
 				else target.SendMessage(a.Key, a.Value);
@@ -212,17 +211,13 @@ namespace UnityEngine
 				Answer("PurchaseCallBack", (paid ? "success|" : "fail|") + product);
 				return null;
 			}, typeof(string), typeof(bool));
-			o.Method("RestoreProducts", typeof(void), _ => { Answer("ResortProductCallBack", new List<string>(OwnedProducts)); return null; });
-			o.Method("IsSignedIn", typeof(bool), _ => SignedIn);
-			o.Method("SignIn", typeof(void), _ => { SignedIn = true; return null; });
-			o.Method("SignOut", typeof(void), _ => { SignedIn = false; return null; });
+			o.Method("ResortProduct", typeof(void), _ => { Answer("ResortProductCallBack", string.Join(",", OwnedProducts)); return null; });
+			o.Method("GameServerIsConnected", typeof(bool), _ => SignedIn);
+			o.Method("GameCenterConnect", typeof(void), _ => { SignedIn = true; return null; });
 			o.Method("ShowLeaderboards", typeof(void), _ => NeedsSignIn());
-			o.Method("ShowLeaderboard", typeof(void), _ => NeedsSignIn(), typeof(string));
-			o.Method("SubmitScore", typeof(void), _ => NeedsSignIn(), typeof(string), typeof(int));
-			o.Method("ShowAchievements", typeof(void), _ => NeedsSignIn());
-			o.Method("UnlockAchievement", typeof(void), _ => NeedsSignIn(), typeof(string));
-			o.Method("ShareWithPic", typeof(void), _ => null, typeof(string), typeof(string), typeof(string));
-			o.Method("SendHelpMail", typeof(void), _ => null);
+			o.Method("SendLeaderboard", typeof(void), _ => NeedsSignIn(), typeof(string), typeof(int));
+			o.Method("DF_ShareWithPic", typeof(void), _ => null, typeof(string), typeof(string), typeof(string));
+			o.Method("sendHelpToEmail", typeof(void), _ => null);
 			return o;
 		}
 
