@@ -17,6 +17,7 @@ public sealed class GameWorld : IDisposable
 	public GameWorld()
 	{
 		Engine.Reset(DataPath);
+		UnityEngine.Random.InitState(0);   // every test starts from the same chances, whatever ran before it
 		GameManager.Instance = null;
 		GameManager.mLoadSceneType = LoadSceneType.TypeHome;
 		GameManager.mCurrentCharId = "000";
