@@ -30,6 +30,11 @@ public static class Program
 		}
 		while (!Engine.QuitRequested && frames < MaxFrames);
 
+		GameManager gm = GameManager.Instance;
+		if (gm != null)
+			Console.WriteLine("State at the end: menu shown {0}, car {1} with ball {2}, coins {3}, keys {4}, tiles laid {5} (the game lays them 0.1 s after waking).",
+				gm.menuPanel.gameObject.activeInHierarchy, GameManager.mCurrentCharId, GameManager.mCurrentBallId, GameManager.Coin, GameManager.Key,
+				UnityEngine.Object.FindObjectsOfType<PlaneCtrl>().Length);
 		if (Engine.QuitRequested)
 			Console.WriteLine("Run ended after {0} frame(s): the game asked to quit (its signature check refused the stand-in phone, which has no signing certificate).", frames);
 		else
