@@ -23,7 +23,7 @@ namespace UnityEngine
 		static readonly List<InvokeEntry> s_invokes = new List<InvokeEntry>();
 		static readonly List<KeyValuePair<Object, double>> s_destroys = new List<KeyValuePair<Object, double>>();
 		static readonly Dictionary<string, Action> s_scenes = new Dictionary<string, Action>();
-		static readonly Dictionary<string, MethodInfo[]> s_methods = new Dictionary<string, MethodInfo[]>();
+		static readonly Dictionary<(Type, string), MethodInfo[]> s_methods = new Dictionary<(Type, string), MethodInfo[]>();
 		static double s_time, s_realtime;
 		static string s_pendingScene;
 		static GameObject s_prefabRoot;
@@ -218,7 +218,7 @@ namespace UnityEngine
 
 		static MethodInfo FindMethod(Type type, string name, object arg)
 		{
-			string key = type.FullName + ":" + name;
+			var key = (type, name);
 			if (!s_methods.TryGetValue(key, out MethodInfo[] found))
 			{
 				found = new MethodInfo[0];
