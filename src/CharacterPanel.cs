@@ -346,7 +346,11 @@ public class CharacterPanel : MonoBehaviour
             PlayerPrefs.SetInt("meltavik_vip", 1);
             PlayerPrefs.Save();
             GameManager.Instance.UnLockCharacterById(result);
-            ChangeUIState();
+            // The car list is built when the garage first opens; a closed garage redraws on open.
+            if (gameObject.activeInHierarchy)
+            {
+                ChangeUIState();
+            }
         }
     }
 

@@ -76,6 +76,14 @@ public class Destructible : Avatar
     }
 
     /// <summary>
+    /// A pooled object comes back without a new Start, so its hit points are set back as it leaves play.
+    /// </summary>
+    void OnDisable()
+    {
+        mHp = myScore / 2 + 1;
+    }
+
+    /// <summary>
     /// 受伤
     /// </summary>
     public override void Hurt()

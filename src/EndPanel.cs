@@ -95,6 +95,8 @@ public class EndPanel : MonoBehaviour {
 
         UpdateRateBanner();
         UpdateAdsBanner();
+        UpdateGiftBanner();
+        UpdatePrizeBanner();
         GameManager.Instance.SaveData();
     }
 

@@ -708,6 +708,9 @@ public class GameManager : MonoBehaviour {
 		Key = PlayerPrefs.GetInt("Key", 0);
 		HighScore = PlayerPrefs.GetInt("HighScore", 0);
 		SoundOff = PlayerPrefs.GetInt("SoundOff", 0) > 0 ? true : false;
+		// Applied as SettingPanel.ButtonSound applies a toggle.
+		Camera.main.GetComponent<AudioListener>().enabled = !SoundOff;
+		AudioListener.volume = SoundOff ? 0 : 1;
 		BatterySave = PlayerPrefs.GetInt("BatterySave", 0) > 0 ? true : false;
 		Vibrate = PlayerPrefs.GetInt("Vibrate", 1) > 0 ? true : false;
 		// Writes the merged state straight back, so PlayerPrefs always holds every known id.

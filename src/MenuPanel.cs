@@ -126,10 +126,9 @@ public class MenuPanel : MonoBehaviour
 			PlayerPrefs.SetString("GetDailyGiftDay",lastGetTime.ToShortDateString());
 			PlayerPrefs.Save();
 		}
-		// A claim is allowed only when now is later than the stored date and the day of the month
-		// differs.
+		// A claim is allowed only when now is later than the stored date and the date differs.
 		if (DateTime.Compare (DateTime.Now, lastGetTime) > 0) {
-			if (DateTime.Now.Day != lastGetTime.Day) {
+			if (DateTime.Now.Date != lastGetTime.Date) {
 				//goto get gitft
 			} else {
 				return;
@@ -206,7 +205,7 @@ public class MenuPanel : MonoBehaviour
 				PlayerPrefs.Save();
 			}
 			if (DateTime.Compare (DateTime.Now, lastGetTime) > 0) {
-				if (DateTime.Now.Day != lastGetTime.Day) {
+				if (DateTime.Now.Date != lastGetTime.Date) {
 					//goto get gitft
 				} else {
 					DailyButtonBgs [i].spriteName = "k_hs_jb_small";

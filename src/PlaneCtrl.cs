@@ -112,7 +112,12 @@ public class PlaneCtrl : MonoBehaviour
                 Mathf.Abs(gameObject.transform.position.z - GameManager.Instance.mPlayer.transform.position.z)
                 > (size * 1.5f))
         {
-            ObjectPooler.instance.DestroyGameObject(groundObj);
+            // The building is set 0.05 s after the enable, so a tile leaving sooner has none.
+            if (groundObj != null)
+            {
+                ObjectPooler.instance.DestroyGameObject(groundObj);
+                groundObj = null;
+            }
             ObjectPooler.instance.DestroyGameObject(gameObject);
         }
     }

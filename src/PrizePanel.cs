@@ -545,6 +545,13 @@ public class PrizePanel : MonoBehaviour
 			return;
 		}
 		gameObject.SetActive(false);
+		// After a run the scene reloads to the menu, as the end screen's Home does.
+		if (GameManager.Instance.mGameState == GameState.GameFail)
+		{
+			GameManager.mLoadSceneType = LoadSceneType.TypeHome;
+			GameManager.Instance.GameReset();
+			return;
+		}
 		GameManager.Instance.menuPanel.Show();
 		CameraManager.Instance.ChangeToCameraMenu();
 	}

@@ -19,6 +19,7 @@ public class SettingPanel : MonoBehaviour
 	{
 		gameObject.SetActive(true);
 		SoundIcon.spriteName = GameManager.SoundOff ? "jingyin" : "sound";
+		Batterybg.spriteName = GameManager.BatterySave ? "button_hs_01_small" : "button_zs_01_small";
 		VibrateIcon.spriteName = GameManager.Vibrate ? "zd" : "gbzd";
 	}
 

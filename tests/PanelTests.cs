@@ -105,6 +105,50 @@ public class PanelTests
 	}
 
 	[Fact]
+	public void SavedSoundAndBatterySettingsApplyAtTheNextStart()
+	{
+		using (var world = new GameWorld())
+		{
+			PlayerPrefs.SetInt("SoundOff", 1);
+			PlayerPrefs.SetInt("BatterySave", 1);
+			GameManager gm = world.Load(1f);
+			Assert.False(Main.GetComponent<AudioListener>().enabled);
+			Assert.Equal(0f, AudioListener.volume);
+			UICamera.Tap("BtnSetting");
+			Assert.Equal("button_hs_01_small", gm.settingPanel.Batterybg.spriteName);
+
+			UICamera.Tap("ButtonSound");
+			UICamera.Tap("ButtonBattery");
+			gm.GameReset();
+			world.Run(1f);
+			Assert.True(Main.GetComponent<AudioListener>().enabled);
+			Assert.Equal(1f, AudioListener.volume);
+			UICamera.Tap("BtnSetting");
+			Assert.Equal("button_zs_01_small", GameManager.Instance.settingPanel.Batterybg.spriteName);
+			Assert.Empty(Engine.Errors);
+		}
+	}
+
+	[Fact]
+	public void DailyGiftClaimedOnTheSameDayOfAnEarlierMonthIsDueAgain()
+	{
+		using (var world = new GameWorld())
+		{
+			DateTime last = DateTime.Now.Date.AddMonths(-1);
+			if (last.Day != DateTime.Now.Day) last = DateTime.Now.Date.AddMonths(-2);   // e.g. the 31st
+			PlayerPrefs.SetString("GetDailyGiftDay", last.ToShortDateString());
+			PlayerPrefs.SetInt("GetDailyGiftNum", 1);
+			MenuPanel menu = world.Load(1f).menuPanel;
+			Assert.True(menu.AnchorDailyGift.activeInHierarchy);
+			Assert.Equal("button_zs_01_small", menu.DailyButtonBgs[1].spriteName);
+			UICamera.Tap("DailyButton2");
+			Assert.Equal(500, GameManager.Coin);
+			Assert.Equal(DateTime.Now.Date.ToShortDateString(), PlayerPrefs.GetString("GetDailyGiftDay"));
+			Assert.Empty(Engine.Errors);
+		}
+	}
+
+	[Fact]
 	public void CarGarageSwipesShowsCarsBuysWithKeysAndChoosesACar()
 	{
 		using (var world = new GameWorld())

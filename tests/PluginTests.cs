@@ -77,6 +77,7 @@ public class PluginTests
 			Assert.True(gm.IsUnLockById("006"));
 			Tap(w, "UI Root/CharacterPanel/ButtonClose");
 
+			GameManager.Coin = 0;   // below the gacha price the end screen offers keys for an ad
 			Tap(w, "BtnStartGame");
 			Crash(w, gm);
 			int coins = GameManager.Coin, keys = GameManager.Key;
@@ -212,6 +213,23 @@ public class PluginTests
 			Tap(w, "ButtonRestore");
 			Assert.True(gm.IsUnLockById("016"));
 			Assert.False(gm.IsUnLockById("015"));
+			Assert.Empty(Engine.Errors);
+		}
+	}
+
+	[Fact]
+	public void RestoreOnAFreshInstallBringsBackEveryOwnedProductBeforeTheGarageOpens()
+	{
+		using (var w = new GameWorld())
+		{
+			GameManager gm = w.Load(1f);
+			Tap(w, "BtnSetting");
+			Tap(w, "ButtonRemoveAds");   // unpaid: only the store's id is learnt
+			string noAds = (string)Last("Purchase").Args[0];
+			AndroidPlugin.OwnedProducts.AddRange(new[] { noAds.Replace("noads", "car014"), noAds.Replace("noads", "car016"), noAds });
+			Tap(w, "ButtonRestore");
+			Assert.True(gm.IsUnLockById("014") && gm.IsUnLockById("016"));
+			Assert.Equal(1, PlayerPrefs.GetInt("meltavik_vip"));
 			Assert.Empty(Engine.Errors);
 		}
 	}

@@ -163,6 +163,7 @@ public class RewardTests
 			Assert.Equal("x12", end.killZombieLabel.text);
 			Assert.Equal("x30", end.getCoinLabel.text);
 			Assert.NotEqual(end.buttonNewCar.activeSelf, end.buttonNewBall.activeSelf);
+			Assert.True(end.buttonAdsKey.activeSelf && !end.buttonPrize.activeSelf);   // no coins for the gacha
 			Assert.Equal(1, GameManager.PlayerLevel);
 			Assert.Equal(0, GameManager.Key);
 
@@ -174,6 +175,7 @@ public class RewardTests
 			Assert.Equal(GameState.GameRun, gm.mGameState);
 			Assert.True(gm.gamePanel.gameObject.activeSelf);
 
+			GameManager.Coin = GameManager.mGachaGold;
 			EndRun(world, 130);
 			world.Run(1.5f);
 			Assert.Equal("100% COMPLETE", gm.endPanel.levelscoreLabel.text);
@@ -186,6 +188,19 @@ public class RewardTests
 			Assert.False(gm.endPanel.gameObject.activeSelf);
 			Assert.True(gm.prizePanel.gameObject.activeSelf);
 			Assert.Equal("CameraGacha", Camera.main.name);
+
+			// closing it leads to a fresh menu whose run drains power again
+			Tap("PrizePanel/CloseButton");
+			world.Run(1f);
+			gm = GameManager.Instance;
+			Assert.True(gm.menuPanel.gameObject.activeSelf);
+			Assert.Equal("CameraMenu", Camera.main.name);
+			Tap("MenuPanel/BtnStartGame");
+			world.Run(0.5f);
+			float power = gm.mPlayer.power;
+			world.Run(1.6f);
+			Assert.Equal(GameState.GameRun, gm.mGameState);
+			Assert.True(gm.mPlayer.power < power);
 			Assert.Empty(Engine.Errors);
 		}
 	}
@@ -243,8 +258,18 @@ public class RewardTests
 			Assert.Equal("200@", gm.giftPanel.giftLabel.text);
 			Assert.InRange(gm.GetTimeToNextSpin().TotalMinutes, 9.9, 10);
 			Tap("GiftPanel/BtnBehind/PlayButton");
-			Assert.True(gm.endPanel.gameObject.activeSelf);
+			EndPanel end = gm.endPanel;
+			Assert.True(end.gameObject.activeSelf);
+			Assert.False(end.giftButton.activeSelf);   // the next gift waits
+			Assert.Equal("FREE GIFT IN TIME 10 M", end.giftLable.text);
+			Assert.True(end.buttonPrize.activeSelf && !end.buttonAdsKey.activeSelf);   // 200 coins: the gacha price
 
+			// eleven minutes later the next run's end screen offers it again
+			PlayerPrefs.SetString("LastFreeSpinDate", System.DateTime.UtcNow.AddMinutes(-11).ToFileTimeUtc().ToString());
+			Tap("EndPanel/BtnGameHome");
+			world.Run(1f);
+			gm = EndRun(world);
+			Assert.Equal("Free Gift", gm.endPanel.giftLable.text);
 			Random.InitState(5);
 			Tap("EndPanel/ButtonGift");
 			Tap("GiftPanel/BtnPre/PrizeButton");

@@ -172,6 +172,32 @@ public class RunTests
 	}
 
 	[Fact]
+	public void AHouseTakenAgainFromThePoolTakesAsManyHitsAsANewOne()
+	{
+		using (var world = new GameWorld())
+		{
+			GameManager gm = StartRun(world);
+			Park(gm, gm.mPlayer.transform.position);
+			BuildingItem house = Object.FindObjectsOfType<BuildingItem>().First();
+			int hits = house.myScore / 2 + 1;
+			Smash(house, hits - 1);
+			Assert.Equal(BuildingItem.States.Idle, house.state);
+			Smash(house);
+			Assert.Equal(BuildingItem.States.Destruction, house.state);
+			world.Run(5f);
+			Assert.False(house.gameObject.activeSelf);
+
+			// the next tile that asks for this kind gets it back
+			Assert.Same(house.gameObject, ObjectPooler.instance.GetPooledGameObject(house.name.Replace("(Clone)", "")));
+			Smash(house, hits - 1);
+			Assert.Equal(BuildingItem.States.Idle, house.state);
+			Smash(house);
+			Assert.Equal(BuildingItem.States.Destruction, house.state);
+			Assert.Empty(Engine.Errors);
+		}
+	}
+
+	[Fact]
 	public void CarBodyCrushesASmallMonsterAndDiesOnAMine()
 	{
 		using (var world = new GameWorld())

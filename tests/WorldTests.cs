@@ -69,6 +69,37 @@ public class WorldTests
 	}
 
 	[Fact]
+	public void PassingACellCornerRecyclesTheTileLaidAFrameBefore()
+	{
+		using (var world = new GameWorld())
+		{
+			GameManager gm = StartRun(world, Plain);
+			Random.InitState(12);   // draws that make the tile laid at (120, -60) one the pool has not used yet
+			Transform car = gm.mPlayer.transform;
+			// the arrow keys aim the car at a point just east of the corner (30, 30), so it passes
+			// x = 30 a frame or two before z = 30: a tile laid for the one is out of range at the other
+			Vector3 aim = new Vector3(30.2f, car.position.y, 30);
+			for (int i = 0; i < 600 && Vector3.Distance(car.position, aim) > 1; i++)
+			{
+				Vector3 to = aim - car.position;
+				bool right = Vector3.Cross(car.forward, to).y > 0, aimed = Vector3.Angle(car.forward, to) < 1;
+				Input.SetKey(KeyCode.RightArrow, right && !aimed);
+				Input.SetKey(KeyCode.LeftArrow, !right && !aimed);
+				Engine.Step(1);
+			}
+			Input.SetKey(KeyCode.RightArrow, false);
+			Input.SetKey(KeyCode.LeftArrow, false);
+			world.Run(0.3f);
+
+			Assert.True(car.position.x > 30 && car.position.z > 30);
+			var cells = Tiles().Select(t => t.transform.position).OrderBy(p => p.x).ThenBy(p => p.z);
+			var want = from x in new[] { 0, 60, 120 } from z in new[] { 0, 60, 120 } select new Vector3(x, 0, z);
+			Assert.Equal(want, cells);   // (120, -60), laid as x passed 30, went back as z did
+			Assert.Empty(Engine.Errors);
+		}
+	}
+
+	[Fact]
 	public void RiverDrownsTheCarWithABlastAndRemovesMonstersAndCiviliansThatReachIt()
 	{
 		using (var world = new GameWorld())
