@@ -66,6 +66,7 @@ public static class GameScene
 		capture.cameraComponent = cams.cameraGame.GetComponent<Camera>();
 		capture.isUseIcon = true;
 		capture.iconTexture = new Texture2D(64, 64) { name = "Icon" };
+		Obj("GameFPS").AddComponent<GameFPS>();   // draws the frame rate
 
 		// ---- sound: a placeholder clip in every slot
 		SoundManager sound = Obj("SoundManager").AddComponent<SoundManager>();
@@ -102,7 +103,7 @@ public static class GameScene
 		// runs (the panels below have no Awake, and all but the menu and the promo start hidden).
 		GameManager gm = Obj("GameManager").AddComponent<GameManager>();
 		gm.menuPanel = MenuPanel(ui); gm.gamePanel = GamePanel(ui); gm.endPanel = EndPanel(ui); gm.pausePanel = PausePanel(ui);
-		gm.characterPanel = CharacterPanel(ui); gm.ballPanel = BallPanel(ui); gm.prizePanel = PrizePanel(ui); gm.giftPanel = GiftPanel(ui);
+		gm.characterPanel = CharacterPanel(ui); gm.ballPanel = BallPanel(ui); gm.prizePanel = PrizePanel(ui); gm.giftPanel = GiftPanel(ui, cams.cameraGame.transform);
 		gm.settingPanel = SettingPanel(ui); gm.everyPlayPanel = EveryPlayPanel(ui); gm.newGamePanel = NewGamePanel(ui);
 		gm.revivePanel = RevivePanel(ui); gm.gameTipPanel = GameTipPanel(ui); gm.activityPanel = ActivityPanel(ui);
 		gm.gameConfig = GameConfig.Load(Path.Combine(AppContext.BaseDirectory, "Resources", "PlayerLevelConfig.txt"));
@@ -272,7 +273,7 @@ public static class GameScene
 		// The prize box stands in the world in front of "CameraGacha".
 		p.prizeBoxAncthor = Off(Obj("GachaBoxAnchor", null, 300, 300, 0));
 		p.prizeBox = PrizeBox(p.prizeBoxAncthor.transform);
-		p.effect = Off(Obj("GachaEffect", p.prizeBoxAncthor.transform));
+		p.effect = PausedEffect("GachaEffect", p.prizeBoxAncthor.transform);
 		p.BtnPre = Obj("BtnPre", t);
 		Buttons(p.BtnPre.transform, p, "GachaButton", "PrizeButton");
 		p.BtnBehind = Off(Obj("BtnBehind", t));
@@ -286,14 +287,15 @@ public static class GameScene
 		return p;
 	}
 
-	static GiftPanel GiftPanel(Transform ui)
+	static GiftPanel GiftPanel(Transform ui, Transform view)
 	{
 		GiftPanel p = Panel<GiftPanel>(ui, "GiftPanel", false);
 		Transform t = p.transform;
-		p.prizeLight = Off(Obj("GiftLight", null, 300, 305, -3));
-		p.prizeBoxAncthor = Off(Obj("GiftBoxAnchor", null, 300, 300, 0));
+		// The gift panel keeps the game camera on, so its box and light ride in front of that view.
+		p.prizeLight = Off(Obj("GiftLight", view, 0, 2, 4));
+		p.prizeBoxAncthor = Off(Obj("GiftBoxAnchor", view, 0, 0, 6));
 		p.prizeBox = PrizeBox(p.prizeBoxAncthor.transform);
-		p.effect = Off(Obj("GiftEffect", p.prizeBoxAncthor.transform));
+		p.effect = PausedEffect("GiftEffect", p.prizeBoxAncthor.transform);
 		p.BtnPre = Obj("BtnPre", t);
 		Button(p.BtnPre.transform, p, "PrizeButton");
 		p.BtnBehind = Off(Obj("BtnBehind", t));
@@ -304,6 +306,17 @@ public static class GameScene
 		p.buttomTip = Label(t, "BottomTip");
 		p.splash = Off(Tweened<TweenAlpha>(Obj("Splash", t))).GetComponent<TweenAlpha>();
 		return p;
+	}
+
+	/// <summary>A panel's effect: it plays its burst of sparks when first shown and runs it in real time, so also while paused.</summary>
+	static GameObject PausedEffect(string name, Transform anchor)
+	{
+		GameObject effect = Off(Obj(name, anchor));
+		ParticleSystem sparks = Widget<ParticleSystem>(effect.transform, "Sparks");
+		sparks.playOnAwake = sparks.loop = false;
+		effect.AddComponent<EffectPlayInChildren>().isAutoPlay = true;
+		effect.AddComponent<ParticlesIgnoreTimeScale>();
+		return effect;
 	}
 
 	static PrizeBox PrizeBox(Transform anchor)
@@ -394,6 +407,10 @@ public static class GameScene
 		s_prefabs.Clear();
 		// effects: the pooled ones by the names Effects.Create asks for, the others held by fields
 		GameObject muzzle = Fx("MuzzleFlash"), waterBlast = Fx("WaterExplosion"), blood = Fx("Blood");
+		Part(muzzle.transform, "Flash").gameObject.AddComponent<DisableSelf>().delay = 0.1f;   // the flash goes out before its particles
+		GameObject spout = Part(waterBlast.transform, "Spout").gameObject;
+		spout.transform.localRotation = Quaternion.Euler(-90, 0, 0);   // the blast pushes the water up
+		spout.AddComponent<BlastScript>();
 		Fx("BuildingDestructionEmitter");
 		Fx("BloodBurst");
 		GameObject destruction = Pre("Destruction");
@@ -419,6 +436,7 @@ public static class GameScene
 		Power power = powerPickUp.AddComponent<Power>();
 		power.meshFilter = powerPickUp.GetComponent<MeshFilter>();
 		power.powerMeshs = new List<Mesh>(Many(2, i => NewMesh("Power" + i, Vector3.one, Vector3.up * 0.5f)));
+		foreach (GameObject pickUp in new[] { coin, healthPickUp, powerPickUp }) pickUp.AddComponent<RotateSelf>().mRotAxis = RotAxis.AxisY;
 
 		// people and monsters
 		GameObject civilian = Pre("Civilian");
@@ -427,12 +445,20 @@ public static class GameScene
 		civilian.AddComponent<Rigidbody>();
 		ci.animator = civilian.AddComponent<Animator>();
 		ci.mCivilianMeshs = new List<GameObject>(Many(2, i => Part(civilian.transform, "Body" + i).gameObject));
+		foreach (GameObject body in ci.mCivilianMeshs)
+		{
+			// a running bob, each civilian from its own point of the loop
+			VoxAnim bob = body.AddComponent<VoxAnim>();
+			bob.ac = new AnimationCurve(new Keyframe(0, 1), new Keyframe(0.25f, 0.85f), new Keyframe(0.5f, 1)) { postWrapMode = WrapMode.Loop };
+			bob.animSpeed = 2;
+		}
 		GameObject[] zombie = { Zombie("Zombie", ZombieKind.ZombieNormal, 1f, 1, 1, 5f) };
 		GameObject[] bigZombie = { Zombie("ZombieBig", ZombieKind.ZombieBig, 1.8f, 5, 3, 15f) };
 		// A mine is a big monster: touching it kills the car (weight 5 or more); the ball clears it.
+		// It stays on its tile (a StaticItem), as road pieces go back to the pool 80 units away.
 		GameObject mine = Pre("Mine");
 		mine.tag = "Monster";
-		Breakable<RoadItem>(mine, new Vector3(1f, 0.4f, 1f), Vector3.zero, 3, 10, 100f);
+		Breakable<StaticItem>(mine, new Vector3(1f, 0.4f, 1f), Vector3.zero, 3, 10, 100f);
 
 		// buildings, two per style; the box sits in the tile's corner because PlaneCtrl puts the
 		// building's origin at the tile's centre (where the road runs)
@@ -491,6 +517,8 @@ public static class GameScene
 		z.animator = go.AddComponent<Animator>();
 		z.zombieKind = kind; z.isHuman = true; z.sourceRateOfFire = 1f;
 		z.meshBodys = Many(2, i => Part(go.transform, "Body" + i).gameObject);
+		Transform skins = Obj("Skins", go.transform).transform;
+		skins.gameObject.AddComponent<RandSkins>().meshes = Many(3, i => Part(skins, "Skin" + i).gameObject);
 		// The bite reaches a little past the body; its collider has no tag, so the car smashes only the body.
 		ZombieAttack bite = Widget<ZombieAttack>(go.transform, "Bite");
 		Box(bite.gameObject, new Vector3(2.5f, 2f, 2.5f) * scale, new Vector3(0, scale, 0), true);
@@ -510,6 +538,7 @@ public static class GameScene
 		// count with its prefab's to strip the building and mines added at run time, and road pieces
 		// and turrets leave their parent when smashed.
 		Transform props = Obj("Props", tile.transform).transform;
+		props.gameObject.AddComponent<GroupMark>();   // switches the props on, one a frame, whenever the tile comes back
 		float[,] trees = { { -12, 12 }, { -22, 12 }, { -12, 22 }, { -22, 22 } };
 		for (int i = 0; i < trees.GetLength(0); i++)
 			Breakable<TreeItem>(Obj("Tree" + i, props, trees[i, 0], 0, trees[i, 1]), new Vector3(1.5f, 4, 1.5f), Vector3.zero, 1, 1, 0f);
@@ -529,14 +558,26 @@ public static class GameScene
 			Box(river.gameObject, new Vector3(TileSize, 2, 6), Vector3.zero, true);
 			river.explosionWater = waterBlast;
 		}
-		if (kind == 2)
+		if (kind == 1)
 		{
-			EnemyItem turret = Breakable<EnemyItem>(Obj("Turret", props, 16, 0, -22), new Vector3(2, 1.6f, 2), Vector3.zero, 5, 3, 0f);
-			turret.mFireBody = Obj("Gun", turret.transform, 0, 0.8f, 0).transform;
-			turret.mFirePoint = new List<Transform> { Obj("FirePoint", turret.mFireBody, 0, 0, 1.2f).transform };
-			turret.mBullet = bullet; turret.muzzleFlash = muzzle;
-			turret.sourceRateOfFire = 1.5f; turret.mIsLookAtPlayer = true; turret.mLookAtArea = 20f;
+			// a tank that chases the car within 5 units of its post, and a soldier who dies as a human
+			EnemyItem tank = Enemy(Obj("Tank", props, -18, 0, 8), new Vector3(2.4f, 1.4f, 3), 8, 5, 2f, 15f, bullet, muzzle);
+			tank.isEnableTankAI = true; tank.mAreaLen = 5f; tank.mRunSpeed = 2f;
+			Enemy(Obj("Soldier", props, 20, 0, -14), new Vector3(0.8f, 1.8f, 0.8f), 2, 1, 2f, 12f, bullet, muzzle).isHuman = true;
 		}
+		if (kind == 2)
+			Enemy(Obj("Turret", props, 16, 0, -22), new Vector3(2, 1.6f, 2), 5, 3, 1.5f, 20f, bullet, muzzle);
+	}
+
+	/// <summary>An enemy whose gun turns to the car within range and fires a bullet each rate-of-fire seconds.</summary>
+	static EnemyItem Enemy(GameObject go, Vector3 size, int score, int weight, float rateOfFire, float range, GameObject bullet, GameObject muzzle)
+	{
+		EnemyItem e = Breakable<EnemyItem>(go, size, Vector3.zero, score, weight, 0f);
+		e.mFireBody = Obj("Gun", e.transform, 0, size.y * 0.5f, 0).transform;
+		e.mFirePoint = new List<Transform> { Obj("FirePoint", e.mFireBody, 0, 0, size.z * 0.5f + 0.2f).transform };
+		e.mBullet = bullet; e.muzzleFlash = muzzle;
+		e.sourceRateOfFire = rateOfFire; e.mIsLookAtPlayer = true; e.mLookAtArea = range;
+		return e;
 	}
 
 	static void Car(int i, GameObject tankBullet, GameObject muzzle)

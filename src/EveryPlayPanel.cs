@@ -26,15 +26,37 @@ public class EveryPlayPanel : MonoBehaviour {
     }
     void ButtonEPRecordStartStop()
     {
-       
+        // Stopping leaves a recording that the share button offers.
+        if (isRecord)
+        {
+            Everyplay.StopRecording();
+            hasRecord = true;
+        }
+        else
+        {
+            Everyplay.StartRecording();
+        }
+        isRecord = !isRecord;
+        record.spriteName = isRecord ? "ButtonIcons_36" : "ButtonIcons_35";
+        buttonRecordShare.SetActive(hasRecord);
     }
     void ButtonEPEverplayFeed()
     {
+        Everyplay.Show();
     }
     void ButtonEPFace()
     {
+        if (Everyplay.FaceCamIsSessionRunning())
+        {
+            Everyplay.FaceCamStopSession();
+        }
+        else
+        {
+            Everyplay.FaceCamStartSession();
+        }
     }
     void ButtonEPShare()
     {
+        Everyplay.ShowSharingModal();
     }
 }

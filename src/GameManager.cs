@@ -156,9 +156,10 @@ public class GameManager : MonoBehaviour {
 		// Set first, because Initialize calls LoadData, whose Coin and Key setters go through
 		// Instance.
 		Instance = this;
-		Application.targetFrameRate = 60;
-		// Unity ignores targetFrameRate while vSyncCount is above 0, so this makes the 60 fps cap
-		// take effect.
+		// Battery save caps the frame rate at 30 instead of 60.
+		Application.targetFrameRate = PlayerPrefs.GetInt("BatterySave", 0) > 0 ? 30 : 60;
+		// Unity ignores targetFrameRate while vSyncCount is above 0, so this makes the cap take
+		// effect.
 		QualitySettings.vSyncCount = 0;
 		// create a black ui fade
 		

@@ -31,7 +31,9 @@ public class SettingPanel : MonoBehaviour
 
 	private void ButtonLanguage()
 	{
-
+		// Switches between English and Chinese; the panels shown next read the new language.
+		bool chinese = Language.CurrentLanguage() == LanguageCode.ZH || Language.CurrentLanguage() == LanguageCode.ZH_CN;
+		Language.SwitchLanguage(chinese ? LanguageCode.EN : LanguageCode.ZH_CN);
 	}
 
 	private void ButtonSound()
@@ -60,6 +62,7 @@ public class SettingPanel : MonoBehaviour
 		PlayerPrefs.SetInt("BatterySave", GameManager.BatterySave ? 1 : 0);
 		PlayerPrefs.Save();
 		Batterybg.spriteName = GameManager.BatterySave ? "button_hs_01_small" : "button_zs_01_small";
+		Application.targetFrameRate = GameManager.BatterySave ? 30 : 60;
 	}
 
 	private void ButtonRestore()

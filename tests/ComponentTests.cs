@@ -55,7 +55,8 @@ public class ComponentTests
 	/// <summary>Swings the ball into a building until it collapses: the building is moved off and back onto the ball.</summary>
 	static BuildingItem CollapseBuildingWithBall()
 	{
-		BuildingItem house = UnityEngine.Object.FindObjectsOfType<BuildingItem>().First();
+		Vector3 car = GameManager.Instance.mPlayer.transform.position;   // the car's own tile: it stays while the house sinks
+		BuildingItem house = UnityEngine.Object.FindObjectsOfType<BuildingItem>().OrderBy(h => Vector3.Distance(h.transform.position, car)).First();
 		Transform ball = UnityEngine.Object.FindObjectOfType<ChainBall>().transform;
 		for (int i = 0; i < 20 && house.state != BuildingItem.States.Destruction; i++)
 		{
@@ -128,7 +129,7 @@ public class ComponentTests
 				world.Run(0.5f);
 				Assert.True(big.isDead);
 				int afterZombie = MMVibrationManager.Played.Count;
-				CollapseBuildingWithBall();
+				BuildingItem house = CollapseBuildingWithBall();
 				int afterCollapse = MMVibrationManager.Played.Count;
 				Assert.Equal(0, Handheld.VibrateCount);
 				InFrontOfCar("Mine");
@@ -173,11 +174,11 @@ public class ComponentTests
 	// ---------------------------------------------------------------- 4. FPS display
 
 	[Fact]
-	public void GameFpsShowsAverageFrameRateOfEachIntervalInRealTime()
+	public void TheScenesFpsDisplayShowsTheAverageFrameRateOfEachIntervalInRealTime()
 	{
 		using (var world = new GameWorld())
 		{
-			Obj("FPS", null, true).AddComponent<GameFPS>();
+			world.Load();
 			Time.timeScale = 0.25f;   // the display counts real time
 			Engine.Step(20);
 			Assert.Equal(" 0.00", GUILayout.LastLabelText);   // no interval has ended yet
@@ -191,109 +192,42 @@ public class ComponentTests
 	// ---------------------------------------------------------------- 5. scene components
 
 	[Fact]
-	public void BlastRotateAndVoxAnimMoveTurnAndScaleTheirObjectsEachFrame()
+	public void InARunTheMuzzleFlashGoesOutZombiesWearOneSkinCiviliansBobAndPickUpsTurn()
 	{
 		using (var world = new GameWorld())
 		{
-			GameObject root = Obj("Props", null, true);
-			GameObject blast = Obj("Blast", root.transform);
-			blast.transform.position = new Vector3(1, 0, 0);
-			blast.transform.rotation = Quaternion.Euler(0, 90, 0);   // forward is +x
-			blast.AddComponent<BlastScript>();
-			RotateSelf rotate = Obj("Fan", root.transform).AddComponent<RotateSelf>();
-			rotate.mRotAxis = RotAxis.AxisY;
-			VoxAnim vox = Obj("Vox", root.transform).AddComponent<VoxAnim>();
-			vox.transform.localScale = new Vector3(2, 3, 4);
-			vox.ac = new AnimationCurve(new Keyframe(0, 1), new Keyframe(1, 2));
-			vox.randomTime = true;   // starts at time 0 (the code randomises only when this is false)
-			foreach (Transform t in root.transform) t.gameObject.SetActive(true);
-
-			Engine.Step(6);   // 0.1 s of the blast's 0.2 s: sin(45 degrees) of the way
-			Assert.Equal(1 + 10 * Mathf.Sin(Mathf.PI / 4), blast.transform.position.x, 3);
-			Engine.Step(24);
-			Near(new Vector3(11, 0, 0), blast.transform.position);
-			Assert.Equal(15f, rotate.transform.eulerAngles.y, 3);   // 0.5 degrees a frame
-			Near(new Vector3(2, 4.5f, 4), vox.transform.localScale);   // height 3 x curve(0.5)
-			Engine.Step(60);
-			Near(new Vector3(11, 0, 0), blast.transform.position);
-			Assert.Equal(45f, rotate.transform.eulerAngles.y, 3);
-			Near(new Vector3(2, 6, 4), vox.transform.localScale);
-			Assert.Empty(Engine.Errors);
-		}
-	}
-
-	[Fact]
-	public void RandSkinsDisableSelfAndGroupMarkSwitchTheirObjects()
-	{
-		using (var world = new GameWorld())
-		{
-			UnityEngine.Random.InitState(6);
-			var picked = new HashSet<int>();
-			for (int n = 0; n < 12; n++)
+			UnityEngine.Random.InitState(1);   // every tile has a turret
+			world.Load(1f);
+			StartRun(world);
+			Transform flash = null;
+			for (int i = 0; i < 300 && flash == null; i++)
 			{
-				GameObject skins = Obj("Skins" + n);
-				skins.AddComponent<RandSkins>().meshes = Enumerable.Range(0, 3).Select(i => Obj("Mesh" + i, skins.transform, true)).ToArray();
-				skins.SetActive(true);
 				Engine.Step(1);
-				int[] on = Enumerable.Range(0, 3).Where(i => skins.transform.GetChild(i).gameObject.activeSelf).ToArray();
-				Assert.Single(on);
-				picked.Add(on[0]);
+				flash = GameObject.Find("MuzzleFlash(Clone)")?.transform.Find("Flash");
 			}
-			Assert.Equal(3, picked.Count);
+			Assert.True(flash.gameObject.activeSelf);   // a turret has fired at the car
+			world.Run(0.1f);
+			Assert.False(flash.gameObject.activeSelf);
+			Assert.True(flash.parent.gameObject.activeSelf);   // its particles go on
 
-			GameObject fx = Obj("HitFx");
-			fx.AddComponent<DisableSelf>().delay = 1.5f;
-			fx.SetActive(true);
-			world.Run(1f);
-			fx.SetActive(false);
-			fx.SetActive(true);   // restarts the delay
-			world.Run(1.4f);
-			Assert.True(fx.activeSelf);
+			Zombie[] zombies = UnityEngine.Object.FindObjectsOfType<Zombie>();
+			Assert.NotEmpty(zombies);
+			Assert.All(zombies, z => Assert.Single(z.transform.Find("Skins").Cast<Transform>(), s => s.gameObject.activeSelf));
+
+			BuildingItem house = CollapseBuildingWithBall();
+			UnityEngine.Random.InitState(1);   // chances under which the sunk building drops a coin
 			world.Run(0.2f);
-			Assert.False(fx.activeSelf);
-
-			GameObject group = Obj("Group");
-			GameObject[] parts = Enumerable.Range(0, 4).Select(i => Obj("Part" + i, group.transform)).ToArray();
-			foreach (GameObject p in parts) p.AddComponent<TreeItem>();
-			group.AddComponent<GroupMark>();
-			group.SetActive(true);
-			var counts = new List<int>();
-			for (int f = 0; f < 10; f++) { Engine.Step(1); counts.Add(parts.Count(p => p.activeSelf)); }
-			// After 0.1 s: one in the coroutine step and one at that frame's end, then one at each frame's end.
-			Assert.Equal(new[] { 0, 0, 0, 0, 0, 2, 3, 4, 4, 4 }, counts);
-			Assert.Empty(Engine.Errors);
-		}
-	}
-
-	[Fact]
-	public void EffectPlayInChildrenPlaysStoppedSystemsAndIgnoreTimeScaleSimulatesInRealTime()
-	{
-		using (var world = new GameWorld())
-		{
-			GameObject effect = Obj("Effect");
-			effect.AddComponent<EffectPlayInChildren>().isAutoPlay = true;
-			ParticleSystem stopped = Obj("Smoke", effect.transform, true).AddComponent<ParticleSystem>();
-			stopped.playOnAwake = false;
-			ParticleSystem paused = Obj("Sparks", effect.transform, true).AddComponent<ParticleSystem>();
-			effect.SetActive(true);
-			paused.Simulate(0.5f);
-			Engine.Step(1);
-			Assert.True(stopped.isPlaying);
-			Assert.Equal(10, stopped.particleCount);
-			Assert.True(paused.isPaused);
-
-			Time.timeScale = 0f;
-			GameObject ui = Obj("UiEffect");
-			ParticleSystem sparks = Obj("Sparks", ui.transform, true).AddComponent<ParticleSystem>();
-			sparks.loop = false;
-			ui.AddComponent<ParticlesIgnoreTimeScale>();
-			ui.SetActive(true);
+			CivilianItem civilian = UnityEngine.Object.FindObjectsOfType<CivilianItem>().First();
+			Transform body = civilian.mCivilianMeshs.Single(b => b.activeSelf).transform;
+			var heights = new List<float>();
+			for (int i = 0; i < 30; i++) { Engine.Step(1); heights.Add(body.localScale.y); }
+			Assert.InRange(heights.Max() - heights.Min(), 0.1f, 0.15f);   // bobs between 0.85 and 1
+			for (int i = 0; i < 600 && house.gameObject.activeSelf; i++) Engine.Step(1);   // it sinks and may drop a pickup
+			var pickUps = UnityEngine.Object.FindObjectsOfType<RotateSelf>();
+			Assert.NotEmpty(pickUps);
+			float turn = pickUps[0].transform.eulerAngles.y;
 			Engine.Step(30);
-			Assert.Equal(10, sparks.particleCount);
-			Engine.Step(35);
-			Assert.Equal(0, sparks.particleCount);
-			Assert.False(sparks.IsAlive());
-			Assert.Equal(10, stopped.particleCount);   // scaled time stands still for the others
+			Assert.Equal((turn + 15) % 360, pickUps[0].transform.eulerAngles.y, 2);
 			Assert.Empty(Engine.Errors);
 		}
 	}

@@ -105,7 +105,7 @@ public class PanelTests
 	}
 
 	[Fact]
-	public void SavedSoundAndBatterySettingsApplyAtTheNextStart()
+	public void SavedSoundAndBatterySettingsApplyAtTheNextStartAndBatterySaveCapsTheFrameRate()
 	{
 		using (var world = new GameWorld())
 		{
@@ -114,17 +114,48 @@ public class PanelTests
 			GameManager gm = world.Load(1f);
 			Assert.False(Main.GetComponent<AudioListener>().enabled);
 			Assert.Equal(0f, AudioListener.volume);
+			Assert.Equal(30, Application.targetFrameRate);
+			Assert.Equal(" 30.00", GUILayout.LastLabelText);   // the frame-rate display
 			UICamera.Tap("BtnSetting");
 			Assert.Equal("button_hs_01_small", gm.settingPanel.Batterybg.spriteName);
 
 			UICamera.Tap("ButtonSound");
 			UICamera.Tap("ButtonBattery");
+			Assert.Equal(60, Application.targetFrameRate);
 			gm.GameReset();
 			world.Run(1f);
 			Assert.True(Main.GetComponent<AudioListener>().enabled);
 			Assert.Equal(1f, AudioListener.volume);
+			Assert.Equal(60, Application.targetFrameRate);
 			UICamera.Tap("BtnSetting");
 			Assert.Equal("button_zs_01_small", GameManager.Instance.settingPanel.Batterybg.spriteName);
+			Assert.Empty(Engine.Errors);
+		}
+	}
+
+	[Fact]
+	public void LanguageButtonSwitchesBetweenEnglishAndChineseAndTheChoiceHoldsAfterARelaunch()
+	{
+		using (var world = new GameWorld())
+		{
+			GameManager gm = world.Load(1f);
+			bool chinese = gm.menuPanel.titleZH.activeSelf;
+			foreach (bool now in new[] { !chinese, chinese })
+			{
+				UICamera.Tap("BtnSetting");
+				UICamera.Tap("ButtonLanguage");
+				UICamera.Tap("UI Root/SettingPanel/ButtonClose");
+				Assert.Equal(now, gm.menuPanel.titleZH.activeSelf);
+				Assert.Equal(!now, gm.menuPanel.titleEN.activeSelf);
+				UICamera.Tap("BtnCharacter");
+				Assert.Equal(now ? "车辆" : "CAR", gm.characterPanel.characterName.text);
+				UICamera.Tap("UI Root/CharacterPanel/ButtonClose");
+				if (now == chinese) break;
+				gm.GameReset();   // a relaunch keeps the choice
+				world.Run(1f);
+				gm = GameManager.Instance;
+				Assert.Equal(now, gm.menuPanel.titleZH.activeSelf);
+			}
 			Assert.Empty(Engine.Errors);
 		}
 	}

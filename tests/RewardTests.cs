@@ -250,11 +250,25 @@ public class RewardTests
 			Tap("EndPanel/ButtonGift");
 			Assert.False(gm.endPanel.gameObject.activeSelf);
 			Assert.Equal(System.TimeSpan.Zero, gm.GetTimeToNextSpin());
+			Transform view = Camera.main.transform;   // the game camera stays on: the box and its light stand before it
+			Assert.Same(CameraManager.Instance.cameraGame.transform, view);
+			foreach (Transform t in new[] { gm.giftPanel.prizeBox.transform, gm.giftPanel.prizeLight.transform })
+			{
+				Vector3 seen = view.InverseTransformPoint(t.position);
+				Assert.True(t.gameObject.activeInHierarchy && seen.z > 0 && Mathf.Abs(seen.x) < seen.z && Mathf.Abs(seen.y) < seen.z, t.name + " at " + seen);
+			}
 			Tap("GiftPanel/BtnPre/PrizeButton");
 			world.Run(0.7f);
 			Assert.Equal(0, GameManager.Coin);
 			world.Run(0.2f);
 			Assert.Equal(200, GameManager.Coin);
+			// its sparks burst with the prize and live out their second in real time, though time stands still
+			ParticleSystem sparks = gm.giftPanel.effect.GetComponentInChildren<ParticleSystem>();
+			Assert.Equal(10, sparks.particleCount);
+			Time.timeScale = 0;
+			world.Run(1.1f);
+			Assert.Equal(0, sparks.particleCount);
+			Time.timeScale = 1;
 			Assert.Equal("200@", gm.giftPanel.giftLabel.text);
 			Assert.InRange(gm.GetTimeToNextSpin().TotalMinutes, 9.9, 10);
 			Tap("GiftPanel/BtnBehind/PlayButton");
@@ -285,7 +299,7 @@ public class RewardTests
 	}
 
 	[Fact]
-	public void PromoShowsOneOfferWhoseButtonOpensItsStoreAndRecordPanelClosesToMenu()
+	public void PromoShowsOneOfferWhoseButtonOpensItsStoreAndRecordPanelRecordsSharesAndClosesToMenu()
 	{
 		using (var world = new GameWorld())
 		{
@@ -318,9 +332,22 @@ public class RewardTests
 			Assert.True(game.everyPlayPanel.gameObject.activeSelf);
 			Assert.False(game.everyPlayPanel.buttonRecordShare.activeSelf);
 			Assert.Equal("ButtonIcons_35", game.everyPlayPanel.record.spriteName);
+			Tap("EveryPlayPanel/ButtonEPRecordStartStop");
+			Assert.Equal("ButtonIcons_36", game.everyPlayPanel.record.spriteName);
+			Assert.False(game.everyPlayPanel.buttonRecordShare.activeSelf);
+			Tap("EveryPlayPanel/ButtonEPRecordStartStop");
+			Assert.Equal("ButtonIcons_35", game.everyPlayPanel.record.spriteName);
+			Assert.True(game.everyPlayPanel.buttonRecordShare.activeSelf);   // a recording to share
+			Tap("EveryPlayPanel/ButtonEPShare");
+			Tap("EveryPlayPanel/ButtonEPEverplayFeed");
+			Tap("EveryPlayPanel/ButtonEPFace");
+			Tap("EveryPlayPanel/ButtonEPFace");
+			Assert.Equal(new[] { "StartRecording", "StopRecording", "ShowSharingModal", "Show", "FaceCamStartSession", "FaceCamStopSession" }, Everyplay.Calls);
 			Tap("EveryPlayPanel/ButtonClose");
 			Assert.False(game.everyPlayPanel.gameObject.activeSelf);
 			Assert.True(game.menuPanel.gameObject.activeSelf);
+			Tap("MenuPanel/BtnEveryPlay");
+			Assert.True(game.everyPlayPanel.buttonRecordShare.activeSelf);
 			Assert.Empty(Engine.Errors);
 		}
 	}

@@ -213,7 +213,7 @@ public class RunTests
 			Assert.Equal(1, GameManager.KillZombieThisPlay);
 			Assert.Equal(health - zombie.mAttackDamage, car.health);
 
-			RoadItem mine = ObjectPooler.instance.GetPooledGameObject("Mine").GetComponent<RoadItem>();
+			StaticItem mine = ObjectPooler.instance.GetPooledGameObject("Mine").GetComponent<StaticItem>();
 			Touch(mine, body);
 			Assert.True(car.health <= 0);
 			Assert.Equal("PlayerDie", SoundManager.Instance.GetComponent<AudioSource>().LastPlayed.name);
@@ -288,7 +288,7 @@ public class RunTests
 			Assert.All(Zombies(), z => Assert.Equal(ZombieKind.ZombieNormal, z.zombieKind));
 
 			// within its sight a zombie walks to the car; its bite hurts, then waits out its cooldown
-			Zombie zombie = Zombies()[0];
+			Zombie zombie = Zombies().OrderBy(z => z.transform.position.z).First();   // the others stay out of sight
 			Park(gm, zombie.transform.position - new Vector3(0, 0, 8));   // ahead of the car, clear of the ball
 			float before = Vector3.Distance(zombie.transform.position, car.transform.position);
 			world.Run(0.5f);
@@ -321,6 +321,29 @@ public class RunTests
 			gm.AddScore(61);
 			world.Run(5f);
 			Assert.Contains(Object.FindObjectsOfType<Zombie>(), z => z.zombieKind == ZombieKind.ZombieBig);
+			Assert.Empty(Engine.Errors);
+		}
+	}
+
+	[Fact]
+	public void TankChasesTheCarToTheEdgeOfItsAreaFiringAndASoldierDiesAsAHuman()
+	{
+		using (var world = new GameWorld())
+		{
+			GameManager gm = StartRun(world, 2);   // seed 2: every tile has a river, a tank and a soldier
+			EnemyItem tank = Object.FindObjectsOfType<EnemyItem>().Where(e => e.isEnableTankAI).OrderBy(e => e.transform.position.magnitude).First();
+			Vector3 post = tank.transform.position;
+			PlayerCtrl car = Park(gm, post + new Vector3(12, 0, 0));
+			world.Run(1f);
+			Assert.InRange(tank.transform.position.x - post.x, 1.5f, 2.5f);   // 2 units a second toward the car
+			world.Run(2f);
+			Assert.InRange(tank.transform.position.x - post.x, tank.mAreaLen, tank.mAreaLen + 0.1f);   // and no further than its area
+			Assert.Equal(car.healthMax - 10, car.health);   // two shots: on sight and 2 s later
+
+			EnemyItem soldier = Object.FindObjectsOfType<EnemyItem>().Where(e => e.isHuman).OrderBy(e => e.transform.position.magnitude).First();
+			Smash(soldier, soldier.myScore / 2 + 1);
+			Assert.False(soldier.gameObject.activeSelf);
+			Assert.Contains(SoundManager.Instance.GetComponent<AudioSource>().LastPlayed, SoundManager.Instance.enemyDieSound);
 			Assert.Empty(Engine.Errors);
 		}
 	}

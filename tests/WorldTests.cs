@@ -19,7 +19,7 @@ public class WorldTests
 
 	static List<PlaneCtrl> Tiles() { return Object.FindObjectsOfType<PlaneCtrl>().ToList(); }
 
-	static IEnumerable<RoadItem> Mines(Component tile) { return tile.GetComponentsInChildren<RoadItem>().Where(r => r.name.StartsWith("Mine")); }
+	static IEnumerable<StaticItem> Mines(Component tile) { return tile.GetComponentsInChildren<StaticItem>().Where(r => r.name.StartsWith("Mine")); }
 
 	// Brings monsters from the pool onto the car in one frame, as if it drove into them.
 	static void Ram(GameManager gm, params string[] names)
@@ -68,27 +68,54 @@ public class WorldTests
 		}
 	}
 
+	/// <summary>Holds the arrow key that turns the car toward the point, frame by frame as a player steers, until it is that near.</summary>
+	static void SteerTo(GameManager gm, Vector3 point, float near)
+	{
+		Transform car = gm.mPlayer.transform;
+		point.y = car.position.y;
+		for (int i = 0; i < 1200 && gm.mGameState == GameState.GameRun && Vector3.Distance(car.position, point) > near; i++)
+		{
+			Vector3 to = point - car.position;
+			bool right = Vector3.Cross(car.forward, to).y > 0, aimed = Vector3.Angle(car.forward, to) < 1;
+			Input.SetKey(KeyCode.RightArrow, right && !aimed);
+			Input.SetKey(KeyCode.LeftArrow, !right && !aimed);
+			Engine.Step(1);
+		}
+		Input.SetKey(KeyCode.RightArrow, false);
+		Input.SetKey(KeyCode.LeftArrow, false);
+	}
+
+	[Fact]
+	public void MinesLaidOnANewRowStillLieThereWhenTheCarArrivesAndOneKillsIt()
+	{
+		using (var world = new GameWorld())
+		{
+			GameManager gm = StartRun(world, Plain);
+			world.Run(3.5f);   // past z = 30: the row at z = 120 is laid, with its mines
+			Transform car = gm.mPlayer.transform;
+			StaticItem mine = Tiles().Where(t => t.transform.position.z == 120).SelectMany(Mines)
+				.OrderBy(m => Vector3.Distance(m.transform.position, car.position)).First();
+			SteerTo(gm, mine.transform.position, 3f);
+			Assert.True(mine.gameObject.activeInHierarchy);
+			SteerTo(gm, mine.transform.position, 0f);
+			world.Run(0.2f);
+			Assert.Equal(GameState.GameFail, gm.mGameState);
+			Assert.True(Vector3.Distance(mine.transform.position, car.position) < 3);
+			Assert.Empty(Engine.Errors);
+		}
+	}
+
 	[Fact]
 	public void PassingACellCornerRecyclesTheTileLaidAFrameBefore()
 	{
 		using (var world = new GameWorld())
 		{
 			GameManager gm = StartRun(world, Plain);
-			Random.InitState(12);   // draws that make the tile laid at (120, -60) one the pool has not used yet
+			Random.InitState(4);   // draws that make the tile laid at (120, -60) one the pool has not used yet
 			Transform car = gm.mPlayer.transform;
-			// the arrow keys aim the car at a point just east of the corner (30, 30), so it passes
-			// x = 30 a frame or two before z = 30: a tile laid for the one is out of range at the other
-			Vector3 aim = new Vector3(30.2f, car.position.y, 30);
-			for (int i = 0; i < 600 && Vector3.Distance(car.position, aim) > 1; i++)
-			{
-				Vector3 to = aim - car.position;
-				bool right = Vector3.Cross(car.forward, to).y > 0, aimed = Vector3.Angle(car.forward, to) < 1;
-				Input.SetKey(KeyCode.RightArrow, right && !aimed);
-				Input.SetKey(KeyCode.LeftArrow, !right && !aimed);
-				Engine.Step(1);
-			}
-			Input.SetKey(KeyCode.RightArrow, false);
-			Input.SetKey(KeyCode.LeftArrow, false);
+			// the car is steered at a point just east of the corner (30, 30), so it passes x = 30 a
+			// frame or two before z = 30: a tile laid for the one is out of range at the other
+			SteerTo(gm, new Vector3(30.2f, 0, 30), 1f);
 			world.Run(0.3f);
 
 			Assert.True(car.position.x > 30 && car.position.z > 30);
@@ -122,6 +149,8 @@ public class WorldTests
 			Assert.Equal(0f, gm.mPlayer.health);
 			ParticleSystem blast = Effects.parentObject.GetComponentsInChildren<ParticleSystem>().Single();
 			Assert.Equal("WaterExplosion(Clone)", blast.name);
+			Vector3 spout = blast.transform.Find("Spout").position - blast.transform.position;
+			Assert.True(Vector3.Distance(new Vector3(0, 10, 0), spout) < 1e-3f, "spout at " + spout);   // the blast pushed it up
 			world.Run(1f);
 			Assert.True(blast == null);   // gone when its particles are done
 			Assert.Empty(Engine.Errors);

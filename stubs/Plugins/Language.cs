@@ -1,4 +1,4 @@
-// Stand-in for the game's localisation plugin (not the real library): reads KEY=Text strings per language from Resources/Language.txt beside the program and picks the language from the system's.
+// Stand-in for the game's localisation plugin (not the real library): reads KEY=Text strings per language from Resources/Language.txt beside the program and picks the language set by the game (kept in PlayerPrefs), else the system's.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -29,11 +29,21 @@ public static class Language
 		Engine.OnReset += () => TestLanguage = null;
 	}
 
-	/// <summary>The language chosen from the system's UI language: Simplified Chinese (zh-CN, zh-SG,
-	/// zh-Hans) is ZH_CN, other Chinese ZH, anything else EN.</summary>
+	const string PrefsKey = "Language";
+
+	/// <summary>Sets the language and keeps it in PlayerPrefs, so the next start uses it too.</summary>
+	public static void SwitchLanguage(LanguageCode code)
+	{
+		PlayerPrefs.SetString(PrefsKey, code.ToString());
+		PlayerPrefs.Save();
+	}
+
+	/// <summary>The language set by SwitchLanguage, else the one chosen from the system's UI language:
+	/// Simplified Chinese (zh-CN, zh-SG, zh-Hans) is ZH_CN, other Chinese ZH, anything else EN.</summary>
 	public static LanguageCode CurrentLanguage()
 	{
 		if (TestLanguage.HasValue) return TestLanguage.Value;
+		if (Enum.TryParse(PlayerPrefs.GetString(PrefsKey, ""), out LanguageCode chosen)) return chosen;
 		string name = CultureInfo.CurrentUICulture.Name;
 		if (name == "zh" || name.StartsWith("zh-", StringComparison.OrdinalIgnoreCase))
 		{

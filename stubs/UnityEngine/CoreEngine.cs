@@ -9,7 +9,8 @@ namespace UnityEngine
 	/// <summary>The host's and tests' handle on the stand-in engine.</summary>
 	public static class Engine
 	{
-		public static float FrameSeconds { get { return 1f / 60f; } }
+		/// <summary>A frame of the 60 Hz display, or of the lower cap the game sets with Application.targetFrameRate.</summary>
+		public static float FrameSeconds { get { int cap = Application.targetFrameRate; return 1f / (cap > 0 && cap < 60 ? cap : 60); } }
 		public static bool QuitRequested;
 		public static string PersistentDataPath = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "arcade-game");
 		/// <summary>Errors and exceptions logged since the last Reset, as Unity's console would show them.</summary>

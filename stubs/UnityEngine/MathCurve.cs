@@ -1,4 +1,4 @@
-// Stand-in for Unity's math types (not the real engine): AnimationCurve and Keyframe (cubic Hermite between keys, clamped outside).
+// Stand-in for Unity's math types (not the real engine): AnimationCurve and Keyframe (cubic Hermite between keys; after the last key clamped, or looped with WrapMode.Loop).
 using System;
 
 namespace UnityEngine
@@ -19,10 +19,15 @@ namespace UnityEngine
 		public float outTangent { get { return m_OutTangent; } set { m_OutTangent = value; } }
 	}
 
+	public enum WrapMode { Default = 0, Once = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
+
 	[Serializable]
 	public class AnimationCurve
 	{
-		Keyframe[] m_Keys = new Keyframe[0];
+		[SerializeField] Keyframe[] m_Keys = new Keyframe[0];
+
+		/// <summary>What follows the last key: Loop starts the keys over; anything else holds the last value.</summary>
+		public WrapMode postWrapMode;
 
 		public AnimationCurve() { }
 		public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
@@ -44,6 +49,8 @@ namespace UnityEngine
 		{
 			Keyframe[] k = m_Keys;
 			if (k.Length == 0) return 0f;
+			if (postWrapMode == WrapMode.Loop && time > k[k.Length - 1].time && k[k.Length - 1].time > k[0].time)
+				time = k[0].time + (time - k[0].time) % (k[k.Length - 1].time - k[0].time);
 			if (time <= k[0].time) return k[0].value;
 			if (time >= k[k.Length - 1].time) return k[k.Length - 1].value;
 			int i = 0;
