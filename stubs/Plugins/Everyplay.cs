@@ -1,4 +1,4 @@
-// Stand-in for the Everyplay game-recording service (not the real library): keeps the recording and face-cam state and prints each call; no video is recorded.
+// Stand-in for the Everyplay game-recording service (not the real library): keeps the face-cam state and prints each call; no video is recorded.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -7,18 +7,16 @@ public static class Everyplay
 	/// <summary>Test hook: every call the game made since the last world reset, in order.</summary>
 	public static readonly List<string> Calls = new List<string>();
 
-	static bool s_recording, s_faceCam;
+	static bool s_faceCam;
 
 	static Everyplay()
 	{
-		Engine.OnReset += () => { Calls.Clear(); s_recording = s_faceCam = false; };
+		Engine.OnReset += () => { Calls.Clear(); s_faceCam = false; };
 	}
 
-	public static void StartRecording() { s_recording = true; Record("StartRecording"); }
+	public static void StartRecording() { Record("StartRecording"); }
 
-	public static void StopRecording() { s_recording = false; Record("StopRecording"); }
-
-	public static bool IsRecording() { return s_recording; }
+	public static void StopRecording() { Record("StopRecording"); }
 
 	public static void FaceCamStartSession() { s_faceCam = true; Record("FaceCamStartSession"); }
 

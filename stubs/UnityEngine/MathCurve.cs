@@ -19,7 +19,7 @@ namespace UnityEngine
 		public float outTangent { get { return m_OutTangent; } set { m_OutTangent = value; } }
 	}
 
-	public enum WrapMode { Default = 0, Once = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
+	public enum WrapMode { Default = 0, Loop = 2 }
 
 	[Serializable]
 	public class AnimationCurve
