@@ -308,12 +308,12 @@ public static class GameScene
 		return p;
 	}
 
-	/// <summary>A panel's effect: it plays its burst of sparks when first shown and runs it in real time, so also while paused.</summary>
+	/// <summary>A panel's effect: it plays one burst of sparks whenever it is switched on and runs it in real time, so also while paused.</summary>
 	static GameObject PausedEffect(string name, Transform anchor)
 	{
 		GameObject effect = Off(Obj(name, anchor));
 		ParticleSystem sparks = Widget<ParticleSystem>(effect.transform, "Sparks");
-		sparks.playOnAwake = sparks.loop = false;
+		sparks.loop = false;
 		effect.AddComponent<EffectPlayInChildren>().isAutoPlay = true;
 		effect.AddComponent<ParticlesIgnoreTimeScale>();
 		return effect;

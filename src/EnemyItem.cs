@@ -43,6 +43,14 @@ public class EnemyItem : Destructible
     }
 
     /// <summary>
+    /// A pooled enemy comes back without a new Start, so its post is taken again as it comes back into play.
+    /// </summary>
+    void OnEnable()
+    {
+        initPos = transform.position;
+    }
+
+    /// <summary>
     /// 受伤
     /// </summary>
     public override void Hurt()

@@ -75,9 +75,7 @@ public class PlaneManager : MonoBehaviour
         }
         for (int i = 0; i < initPlanePos.Length; i++)
         {
-            newGameObject = ObjectPooler.instance.GetPooledGameObject(plane.name);
-            newGameObject.transform.position = initPlanePos[i];
-            newGameObject.transform.rotation = Quaternion.identity;
+            newGameObject = ObjectPooler.instance.GetPooledGameObject(plane.name, initPlanePos[i], Quaternion.identity);
         }
        
     }
@@ -112,9 +110,7 @@ public class PlaneManager : MonoBehaviour
                 plane = mPlanes[Random.Range(1, mPlanes.Count)];
             }
             //生成最右边的一行;
-            newGameObject = ObjectPooler.instance.GetPooledGameObject(plane.name);
-            newGameObject.transform.position = new Vector3((px + 1) * size, 0, pz * size);
-            newGameObject.transform.rotation = Quaternion.identity;
+            newGameObject = ObjectPooler.instance.GetPooledGameObject(plane.name, new Vector3((px + 1) * size, 0, pz * size), Quaternion.identity);
 
             if (Random.Range(0, 10) < 6)
             {
@@ -124,9 +120,7 @@ public class PlaneManager : MonoBehaviour
             {
                 plane = mPlanes[Random.Range(1, mPlanes.Count)];
             }
-            newGameObject = ObjectPooler.instance.GetPooledGameObject(plane.name);
-            newGameObject.transform.position = new Vector3((px + 1) * size, 0, (pz + 1) * size);
-            newGameObject.transform.rotation = Quaternion.identity;
+            newGameObject = ObjectPooler.instance.GetPooledGameObject(plane.name, new Vector3((px + 1) * size, 0, (pz + 1) * size), Quaternion.identity);
 
             if (Random.Range(0, 10) < 8)
             {
@@ -136,9 +130,7 @@ public class PlaneManager : MonoBehaviour
             {
                 plane = mPlanes[Random.Range(1, mPlanes.Count)];
             }
-            newGameObject = ObjectPooler.instance.GetPooledGameObject(plane.name);
-            newGameObject.transform.position = new Vector3((px + 1) * size, 0, (pz - 1) * size);
-            newGameObject.transform.rotation = Quaternion.identity;
+            newGameObject = ObjectPooler.instance.GetPooledGameObject(plane.name, new Vector3((px + 1) * size, 0, (pz - 1) * size), Quaternion.identity);
             #endregion
         }
         else if (px < lastPx)
@@ -153,9 +145,7 @@ public class PlaneManager : MonoBehaviour
                 plane = mPlanes[Random.Range(1, mPlanes.Count)];
             }
             //生成最左边的一行;
-            newGameObject = ObjectPooler.instance.GetPooledGameObject(plane.name);
-            newGameObject.transform.position = new Vector3((px - 1) * size, 0, pz * size);
-            newGameObject.transform.rotation = Quaternion.identity;
+            newGameObject = ObjectPooler.instance.GetPooledGameObject(plane.name, new Vector3((px - 1) * size, 0, pz * size), Quaternion.identity);
 
             if (Random.Range(0, 10) < 6)
             {
@@ -165,9 +155,7 @@ public class PlaneManager : MonoBehaviour
             {
                 plane = mPlanes[Random.Range(1, mPlanes.Count)];
             }
-            newGameObject = ObjectPooler.instance.GetPooledGameObject(plane.name);
-            newGameObject.transform.position = new Vector3((px - 1) * size, 0, (pz + 1) * size);
-            newGameObject.transform.rotation = Quaternion.identity;
+            newGameObject = ObjectPooler.instance.GetPooledGameObject(plane.name, new Vector3((px - 1) * size, 0, (pz + 1) * size), Quaternion.identity);
 
             if (Random.Range(0, 10) < 8)
             {
@@ -177,9 +165,7 @@ public class PlaneManager : MonoBehaviour
             {
                 plane = mPlanes[Random.Range(1, mPlanes.Count)];
             }
-            newGameObject = ObjectPooler.instance.GetPooledGameObject(plane.name);
-            newGameObject.transform.position = new Vector3((px - 1) * size, 0, (pz - 1) * size);
-            newGameObject.transform.rotation = Quaternion.identity;
+            newGameObject = ObjectPooler.instance.GetPooledGameObject(plane.name, new Vector3((px - 1) * size, 0, (pz - 1) * size), Quaternion.identity);
             #endregion
         }
         // X and Z are checked separately, so a diagonal step spawns both a column and a row, and
@@ -196,9 +182,7 @@ public class PlaneManager : MonoBehaviour
                 plane = mPlanes[Random.Range(1, mPlanes.Count)];
             }
             //生成最前面的一行;
-            newGameObject = ObjectPooler.instance.GetPooledGameObject(plane.name);
-            newGameObject.transform.position = new Vector3(px * size, 0, (pz + 1) * size);
-            newGameObject.transform.rotation = Quaternion.identity;
+            newGameObject = ObjectPooler.instance.GetPooledGameObject(plane.name, new Vector3(px * size, 0, (pz + 1) * size), Quaternion.identity);
 
             if (Random.Range(0, 10) < 6)
             {
@@ -208,9 +192,7 @@ public class PlaneManager : MonoBehaviour
             {
                 plane = mPlanes[Random.Range(1, mPlanes.Count)];
             }
-            newGameObject = ObjectPooler.instance.GetPooledGameObject(plane.name);
-            newGameObject.transform.position = new Vector3((px + 1) * size, 0, (pz + 1) * size);
-            newGameObject.transform.rotation = Quaternion.identity;
+            newGameObject = ObjectPooler.instance.GetPooledGameObject(plane.name, new Vector3((px + 1) * size, 0, (pz + 1) * size), Quaternion.identity);
 
             if (Random.Range(0, 10) < 8)
             {
@@ -220,9 +202,7 @@ public class PlaneManager : MonoBehaviour
             {
                 plane = mPlanes[Random.Range(1, mPlanes.Count)];
             }
-            newGameObject = ObjectPooler.instance.GetPooledGameObject(plane.name);
-            newGameObject.transform.position = new Vector3((px - 1) * size, 0, (pz + 1) * size);
-            newGameObject.transform.rotation = Quaternion.identity;
+            newGameObject = ObjectPooler.instance.GetPooledGameObject(plane.name, new Vector3((px - 1) * size, 0, (pz + 1) * size), Quaternion.identity);
 
             #endregion
         }
@@ -238,9 +218,7 @@ public class PlaneManager : MonoBehaviour
                 plane = mPlanes[Random.Range(1, mPlanes.Count)];
             }
             //生成最后面的一行;
-            newGameObject = ObjectPooler.instance.GetPooledGameObject(plane.name);
-            newGameObject.transform.position = new Vector3(px * size, 0, (pz - 1) * size); 
-            newGameObject.transform.rotation = Quaternion.identity;
+            newGameObject = ObjectPooler.instance.GetPooledGameObject(plane.name, new Vector3(px * size, 0, (pz - 1) * size), Quaternion.identity);
 
             if (Random.Range(0, 10) < 6)
             {
@@ -250,9 +228,7 @@ public class PlaneManager : MonoBehaviour
             {
                 plane = mPlanes[Random.Range(1, mPlanes.Count)];
             }
-            newGameObject = ObjectPooler.instance.GetPooledGameObject(plane.name);
-            newGameObject.transform.position = new Vector3((px + 1) * size, 0, (pz - 1) * size);
-            newGameObject.transform.rotation = Quaternion.identity;
+            newGameObject = ObjectPooler.instance.GetPooledGameObject(plane.name, new Vector3((px + 1) * size, 0, (pz - 1) * size), Quaternion.identity);
 
             if (Random.Range(0, 10) < 8)
             {
@@ -262,9 +238,7 @@ public class PlaneManager : MonoBehaviour
             {
                 plane = mPlanes[Random.Range(1, mPlanes.Count)];
             }
-            newGameObject = ObjectPooler.instance.GetPooledGameObject(plane.name);
-            newGameObject.transform.position = new Vector3((px - 1) * size, 0, (pz - 1) * size);
-            newGameObject.transform.rotation = Quaternion.identity;
+            newGameObject = ObjectPooler.instance.GetPooledGameObject(plane.name, new Vector3((px - 1) * size, 0, (pz - 1) * size), Quaternion.identity);
             #endregion 
         }
         // Updated every frame, so each cell change spawns only once.

@@ -343,6 +343,7 @@ public class PanelTests
 			UICamera.Tap("PrizeAgainButton");
 			world.Run(1f);
 			Assert.Equal("new! CAR 019", p.buttomTip.text);
+			Assert.Equal(10, p.effect.GetComponentInChildren<ParticleSystem>().particleCount);   // the second box bursts its sparks too
 			Assert.Equal(0, GameManager.Coin);
 			Assert.True(gm.IsUnLockById("019"));
 			Assert.Contains("019,True", PlayerPrefs.GetString("Characters"));

@@ -158,6 +158,32 @@ public class WorldTests
 	}
 
 	[Fact]
+	public void ATankOnARiverTileThePoolBringsBackChasesTheCarFromItsNewPost()
+	{
+		using (var world = new GameWorld())
+		{
+			GameManager gm = StartRun(world, River);
+			List<PlaneCtrl> first = Tiles();
+			Random.InitState(6);   // draws that lay a river tile at (120, 0, 0): one of the first nine, back from the pool
+			SteerTo(gm, new Vector3(80, 0, 0), 1f);   // east, past x = 30
+			PlaneCtrl tile = Tiles().Single(t => t.transform.position == new Vector3(120, 0, 0));
+			Assert.Contains(tile, first);
+			EnemyItem tank = tile.GetComponentsInChildren<EnemyItem>().Single(e => e.isEnableTankAI);
+			Vector3 post = tank.transform.position;   // (102, 0, 8): the car passes it at 8 units
+			float moved = 0, reach = 0;
+			for (int i = 0; i < 150; i++)
+			{
+				Engine.Step(1);
+				Vector3 off = tank.transform.position - post;
+				moved = Mathf.Max(moved, off.magnitude);
+				reach = Mathf.Max(reach, Mathf.Max(Mathf.Abs(off.x), Mathf.Abs(off.z)));
+			}
+			Assert.True(moved > 2 && reach < tank.mAreaLen, "moved " + moved + ", " + reach + " out on an axis");
+			Assert.Empty(Engine.Errors);
+		}
+	}
+
+	[Fact]
 	public void PowerDrainsBarsFollowAlarmAndBrokenEffectShowAndEmptyPowerEndsTheRunWithNoRevive()
 	{
 		using (var world = new GameWorld())

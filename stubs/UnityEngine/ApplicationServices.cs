@@ -47,7 +47,7 @@ namespace UnityEngine
         /// <summary>Test hook: every address passed to OpenURL since the last Engine.Reset, in order.</summary>
         public static IReadOnlyList<string> OpenedUrls => ServicesState.OpenedUrls;
 
-        /// <summary>Requested frame rate (-1 = platform default, as in Unity). The host steps fixed 1/60 s frames regardless.</summary>
+        /// <summary>Requested frame rate (-1 = platform default, as in Unity). The host steps frames of 1/targetFrameRate s (Engine.FrameSeconds) while it is set between 1 and 59, else of 1/60 s.</summary>
         public static int targetFrameRate
         {
             get => ServicesState.TargetFrameRate;
