@@ -450,7 +450,7 @@ public static class GameScene
 			// a running bob, each civilian from its own point of the loop
 			VoxAnim bob = body.AddComponent<VoxAnim>();
 			bob.ac = new AnimationCurve(new Keyframe(0, 1), new Keyframe(0.25f, 0.85f), new Keyframe(0.5f, 1)) { postWrapMode = WrapMode.Loop };
-			bob.animSpeed = 2;
+			bob.animSpeed = 2; bob.randomTime = true;
 		}
 		GameObject[] zombie = { Zombie("Zombie", ZombieKind.ZombieNormal, 1f, 1, 1, 5f) };
 		GameObject[] bigZombie = { Zombie("ZombieBig", ZombieKind.ZombieBig, 1.8f, 5, 3, 15f) };
@@ -482,9 +482,9 @@ public static class GameScene
 		pi.blood = blood; pi.mBullet = enemyBullet; pi.muzzleFlash = muzzle;
 		pi.mFireBody = Obj("Gun", pi.transform).transform;
 		pi.mFirePoint = new List<Transform> { Obj("FirePoint", pi.mFireBody, 0, 0, 1.5f).transform };
-		pi.speed = 8f; pi.rotSpeed = 1.5f; pi.sourceRateOfFire = 1f; pi.mLookAtArea = 15f;
+		pi.speed = 8f; pi.sourceRateOfFire = 1f; pi.mLookAtArea = 15f;
 		FFF f = Solid(Pre("FFF"), Vector3.one, Vector3.zero).AddComponent<FFF>();
-		f.blood = blood; f.speed = 8f; f.rotSpeed = 2f;
+		f.blood = blood; f.speed = 8f;
 
 		// cars "000".."019": the PlayerCtrl prefab and its garage display "Char000"..
 		for (int i = 0; i < Cars; i++) Car(i, tankBullet, muzzle);

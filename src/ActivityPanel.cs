@@ -106,8 +106,8 @@ public class ActivityPanel : MonoBehaviour
             }
         }
 
-        StopCoroutine(UpdateKillZombieProgress(true));
-        StartCoroutine(UpdateKillZombieProgress(true));
+        StopCoroutine("UpdateKillZombieProgress");
+        StartCoroutine("UpdateKillZombieProgress", true);
     }
 
     IEnumerator UpdateKillZombieProgress(bool showAnim)

@@ -15,7 +15,8 @@ public class CaptureCam : MonoBehaviour {
         captureWidth = Screen.width;
         captureHeight = Screen.height;
         // A new texture is made each call at the screen size of that moment, with a 24-bit depth
-        // buffer.
+        // buffer; the previous one is freed.
+        if (rt != null) Destroy(rt);
         rt = new RenderTexture(captureWidth, captureHeight, 24);
         // 设置摄像机的渲染目标为渲染纹理
         cameraComponent.targetTexture = rt;
@@ -32,6 +33,10 @@ public class CaptureCam : MonoBehaviour {
         if (rt != null)
         {
             Texture2D screenShot = new Texture2D(captureWidth, captureHeight, TextureFormat.RGB24,false);
+            // The previous capture's picture (and a sprite cut from it) is freed.
+            if (polaroidRenderer.sprite != null && polaroidRenderer.sprite.texture == pola) Destroy(polaroidRenderer.sprite);
+            if (pola != null) Destroy(pola);
+            pola = screenShot;
             //激活渲染纹理读取信息
             UnityEngine.RenderTexture.active = rt;
             // ReadPixels reads from RenderTexture.active, so rt must be active first. It is
@@ -57,6 +62,8 @@ public class CaptureCam : MonoBehaviour {
         if (rt != null)
         {
             Texture2D screenShot = new Texture2D(captureWidth, captureHeight, TextureFormat.RGB24, false);
+            if (pola != null) Destroy(pola);
+            pola = screenShot;
             //激活渲染纹理读取信息
             UnityEngine.RenderTexture.active = rt;
             screenShot.ReadPixels(new Rect(0, 0, captureWidth, captureHeight), 0, 0);

@@ -43,7 +43,9 @@ public class CivilianItem : Destructible
 
         isRun = true;
 
-        // The civilian runs forward for mRunTime seconds and then stops in place.
+        // The civilian runs forward for mRunTime seconds and then stops in place. A stop still
+        // pending from its last time in play is dropped first.
+        CancelInvoke("StopRun");
         Invoke("StopRun", mRunTime);
     }
 
@@ -74,9 +76,8 @@ public class CivilianItem : Destructible
         }
 
         var lPlayer = GameManager.Instance.mPlayer;
-        // Civilians more than 50 units from the player go back to the pool; this expects mPlayer
-        // to be set.
-        if (Vector3.Distance(transform.position, lPlayer.gameObject.transform.position) > 50)
+        // Civilians more than 50 units from the player go back to the pool.
+        if (lPlayer != null && Vector3.Distance(transform.position, lPlayer.gameObject.transform.position) > 50)
         {
             ObjectPooler.instance.DestroyGameObject(this.gameObject);
         }

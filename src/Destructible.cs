@@ -54,14 +54,14 @@ public class Destructible : Avatar
             {
                 lScale = meshRenderer.bounds.size;
             }
-            else
+            else if (base.gameObject.GetComponent<Renderer>() != null)
             {
                 meshRenderer = base.gameObject.GetComponent<Renderer>();
                 lScale = base.gameObject.GetComponent<Renderer>().bounds.size;
             }
 
-            // The floor sits 0.1 above the object, sized to its renderer's footprint, under the
-            // same parent.
+            // The floor sits 0.1 above the object, sized to its renderer's footprint (1 by 1
+            // without one), under the same parent.
             houseFloorObj.transform.position = base.transform.position + new Vector3(0,0.1f,0);
             houseFloorObj.transform.parent = base.gameObject.transform.parent;
             houseFloorObj.transform.localScale = new Vector3(lScale.x, 1, lScale.z);

@@ -84,14 +84,14 @@ public class EndPanel : MonoBehaviour {
 
         highscoreLabel.text = Language.Get("LABEL_TOP", true) + " " + GameManager.HighScore;
 
-        StopCoroutine(UpdateLevelProgressData(showLevelAnim));
-        StartCoroutine(UpdateLevelProgressData(showLevelAnim));
+        StopCoroutine("UpdateLevelProgressData");
+        StartCoroutine("UpdateLevelProgressData", showLevelAnim);
 
-        StopCoroutine(UpdateKillZombieThisPlay(showLevelAnim));
-        StartCoroutine(UpdateKillZombieThisPlay(showLevelAnim));
+        StopCoroutine("UpdateKillZombieThisPlay");
+        StartCoroutine("UpdateKillZombieThisPlay", showLevelAnim);
         
-        StopCoroutine(UpdateGetCoinThisPlay(showLevelAnim));
-        StartCoroutine(UpdateGetCoinThisPlay(showLevelAnim));
+        StopCoroutine("UpdateGetCoinThisPlay");
+        StartCoroutine("UpdateGetCoinThisPlay", showLevelAnim);
 
         UpdateRateBanner();
         UpdateAdsBanner();
@@ -322,7 +322,7 @@ public class EndPanel : MonoBehaviour {
     public void PlayAdsGetKeySuccess()
     {
         GameManager.Instance.UpdateKey(2);
-        adsLabel.text = "Earn " + 100;
+        adsLabel.text = "Earn " + 2;
         adsButton.SetActive(false);
         GameManager.Instance.SaveData();
         GameManager.TimeLastAdFinished = Time.time;

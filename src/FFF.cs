@@ -22,7 +22,7 @@ public class FFF: Avatar {
 	void Update () {
 		Vector3 targetDir = player.position - transform.position;
 		
-		float step = rotSpeed * Time.deltaTime;
+		float step = rotSpeed * Mathf.Deg2Rad * Time.deltaTime;
 		
 		Vector3 newDir = Vector3.RotateTowards (transform.forward, targetDir, step, 0);
 		Debug.DrawRay (transform.position, newDir, Color.red);

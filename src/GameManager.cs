@@ -760,7 +760,7 @@ public class GameManager : MonoBehaviour {
 	}
 	
 	public bool IsBallUnLockById(string id) {
-		if (ballCharData != null && ballCharData[id].Equals("True")) {
+		if (ballCharData != null && ballCharData[id].ToString().Equals("True")) {
 			return true;
 		}
 		return false;
@@ -857,12 +857,12 @@ public class GameManager : MonoBehaviour {
 		if (lastFreeSpinDate == string.Empty) {
 			int totalSpins = int.Parse (totalSpinsString);
 			// With at most one total spin recorded, no wait applies. Otherwise the clock starts
-			// now and a 359-minute wait is returned.
+			// now and the full 10-minute wait is returned.
 			if(totalSpins <= 1) {
 				return  TimeSpan.FromMinutes(0);
 			} else {
 				SetLastFreeSpinDateAsNow();
-				return TimeSpan.FromMinutes(359); 		//Wheel not possible for 360 minutes
+				return TimeSpan.FromMinutes(10); 		//Wheel not possible for 10 minutes
 			}
 		}
 		
@@ -876,7 +876,7 @@ public class GameManager : MonoBehaviour {
 		} catch (FormatException ) {
 			// last spin time is invalid
 			SetLastFreeSpinDateAsNow();
-			return TimeSpan.FromMinutes(359);
+			return TimeSpan.FromMinutes(10);
 		}
 		
 		DateTime timeNow = getNowTime();

@@ -114,13 +114,13 @@ public class GamePanel : MonoBehaviour {
 			// Slow motion for the win flash. Invoke uses scaled time, so at 0.2 the 0.3 s delay
 			// lasts about 1.5 s of real time.
 			Time.timeScale = 0.2f;
-			// Guard so that later score updates don't restart the fade.
+			// Guard so that later score updates don't restart the fade or end the game again.
 			if (!winBack.activeSelf) {
 				winBack.SetActive (true);
 				winBack.GetComponent<TweenAlpha>().enabled = true;
 				winBack.GetComponent<TweenAlpha>().Reset();
+				Invoke ("GameOver", 0.3f);
 			}
-			Invoke ("GameOver", 0.3f);
 		}
 	}
 

@@ -62,10 +62,10 @@ public class PlaneItem : Avatar
         var targetDir = GameManager.Instance.mPlayer.transform.position - this.transform.position;
         // Steering is kept flat so the plane holds its height.
         targetDir.y = 0f;
-        float str = rotSpeed * Time.deltaTime;
+        float str = rotSpeed * Mathf.Deg2Rad * Time.deltaTime;
 
-		// The plane turns at most rotSpeed radians per second, since RotateTowards takes radians,
-		// so it flies in curves.
+		// The plane turns at most rotSpeed degrees per second (RotateTowards takes radians), so it
+		// flies in curves.
 		Vector3 rotDir = Vector3.RotateTowards (this.transform.forward, targetDir, str, 0);
 
 		Debug.DrawRay (this.transform.position, rotDir, Color.red);

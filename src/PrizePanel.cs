@@ -539,8 +539,8 @@ public class PrizePanel : MonoBehaviour
 
 	private void CloseButton()
 	{
-		// Closing is blocked while the reels are spinning so the payout cannot be lost.
-		if (gachaState != GachaState.Ready)
+		// Closing is blocked while the reels or the wheel are spinning so the payout cannot be lost.
+		if (gachaState != GachaState.Ready || theLuckyRoller.IsRolling())
 		{
 			return;
 		}

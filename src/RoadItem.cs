@@ -41,9 +41,8 @@ public class RoadItem : Destructible
 
         //超出这个点回收
         var lPlayer = GameManager.Instance.mPlayer;
-        // Road pieces more than 80 units from the player go back to the pool; this expects mPlayer
-        // to be set.
-        if (Vector3.Distance(transform.position, lPlayer.gameObject.transform.position) > 80)
+        // Road pieces more than 80 units from the player go back to the pool.
+        if (lPlayer != null && Vector3.Distance(transform.position, lPlayer.gameObject.transform.position) > 80)
         {
             ObjectPooler.instance.DestroyGameObject(this.gameObject);
         }

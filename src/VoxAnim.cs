@@ -7,8 +7,7 @@ public class VoxAnim : MonoBehaviour {
 	void Start () 
     {
         myScale = transform.localScale;
-        // The start point is random only when randomTime is false.
-        if (!randomTime) { myTime = Random.value; }  //Randomize start point so objects don't animate together initially
+        if (randomTime) { myTime = Random.value; }  //Randomize start point so objects don't animate together initially
         
 	}
 	

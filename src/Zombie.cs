@@ -99,7 +99,8 @@ public class Zombie : Destructible {
         RunAtPlayer();
 
         //if get Away,kill it
-        if (Vector3.Distance(transform.position, GameManager.Instance.mPlayer.gameObject.transform.position) > 50f)
+        if (GameManager.Instance.mPlayer != null &&
+            Vector3.Distance(transform.position, GameManager.Instance.mPlayer.gameObject.transform.position) > 50f)
         {
             ObjectPooler.instance.DestroyGameObject(gameObject);
         }

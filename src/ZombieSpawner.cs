@@ -45,7 +45,8 @@ public class ZombieSpawner : MonoBehaviour {
         }
 
         // Spawns only when the player is within 40 units of this spawner.
-        if (Vector3.Distance(transform.position, GameManager.Instance.mPlayer.gameObject.transform.position) > mSpwanLength )
+        if (GameManager.Instance.mPlayer == null ||
+            Vector3.Distance(transform.position, GameManager.Instance.mPlayer.gameObject.transform.position) > mSpwanLength )
         {
             return;
         }

@@ -94,6 +94,14 @@ public class ComponentTests
 			Assert.Equal((40, 30), (png.w, png.h));
 			Assert.Equal(new byte[] { 255, 128, 0 }, png.rgb);
 			Assert.Equal(40, gm.endPanel.sharePhoto.mainTexture.width);
+			// a second photo frees the first one's picture and render texture
+			Texture photo = gm.endPanel.sharePhoto.mainTexture;
+			var target = typeof(CaptureCam).GetField("rt", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+			object render = target.GetValue(CaptureCam.Instance);
+			gm.CaptureScreen(gm.endPanel.sharePhoto);
+			Engine.Step(1);
+			Assert.True(photo == null && (RenderTexture)render == null);
+			Assert.True(gm.endPanel.sharePhoto.mainTexture != null);
 
 			Image polaroid = Obj("Polaroid", null, true).AddComponent<Image>();
 			CaptureCam.Instance.WriteCapture("Polaroid.png", polaroid);

@@ -293,7 +293,12 @@ public class PanelTests
 			Assert.Equal("2 TIMES", p.numberLabel.text);
 			Spin(world, 971);   // slot 0 again, the car owned: 1000 coins
 			Assert.Equal(1200, GameManager.Coin);
-			Spin(world, 1);     // slot 2 at 120 degrees: 1 key
+			Random.InitState(1);   // slot 2 at 120 degrees: 1 key
+			UICamera.Tap("GachaButton");
+			world.Run(0.5f);
+			UICamera.Tap("CloseButton");   // the wheel still turns: the panel stays
+			Assert.True(p.gameObject.activeSelf);
+			for (int i = 0; i < 80 && p.theLuckyRoller.IsRolling(); i++) world.Run(0.25f);
 			Assert.True(Vector3.Angle(wheel.up, new Vector3(-0.866f, -0.5f, 0)) <= 2f);
 			Assert.Equal(1, GameManager.Key);
 			Assert.Equal(new[] { 1000, 1, 0 }, new[] { "Coin", "Key", "GachaTimes" }.Select(k => PlayerPrefs.GetInt(k)));

@@ -176,8 +176,12 @@ public class RewardTests
 			Assert.True(gm.gamePanel.gameObject.activeSelf);
 
 			GameManager.Coin = GameManager.mGachaGold;
-			EndRun(world, 130);
-			world.Run(1.5f);
+			gm.AddScore(120);   // past the target twice before the win ends the run: it ends once
+			world.Run(0.2f);
+			gm.AddScore(10);
+			for (int i = 0; i < 200 && gm.mGameState == GameState.GameRun; i++) Engine.Step(1);
+			Assert.False(gm.gamePanel.IsInvoking("GameOver"));
+			world.Run(2f);
 			Assert.Equal("100% COMPLETE", gm.endPanel.levelscoreLabel.text);
 			Assert.Equal("TOP 130", gm.endPanel.highscoreLabel.text);
 			Assert.Equal(2, GameManager.PlayerLevel);

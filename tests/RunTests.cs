@@ -167,6 +167,20 @@ public class RunTests
 			CivilianItem civilian = Object.FindObjectsOfType<CivilianItem>().First();
 			Smash(civilian);
 			Assert.False(civilian.gameObject.activeSelf);
+
+			// a breakable with a floor and no renderer lays a unit floor and still takes two hits
+			GameObject crate = new GameObject("Crate");
+			crate.AddComponent<BoxCollider>();
+			Destructible box = crate.AddComponent<Destructible>();
+			box.houseFloor = new GameObject("CrateFloor");
+			box.myScore = 2;
+			Engine.Step(1);
+			Assert.Equal(Vector3.one, GameObject.Find("CrateFloor(Clone)").transform.localScale);
+			score = GameManager.Score;
+			Smash(box);
+			Assert.Equal(score, GameManager.Score);
+			Smash(box);
+			Assert.Equal(score + 2, GameManager.Score);
 			Assert.Empty(Engine.Errors);
 		}
 	}
@@ -303,6 +317,12 @@ public class RunTests
 			zombie.transform.position += Vector3.right * 5; world.Run(1f);
 			Touch(zombie, near);
 			Assert.Equal(health - 2 * zombie.mAttackDamage, car.health);
+
+			// with no car, zombies, civilians and road pieces stand where they are
+			ObjectPooler.instance.GetPooledGameObject("Civilian", zombie.transform.position, Quaternion.identity);
+			gm.mPlayer = null;
+			world.Run(0.5f);
+			Assert.True(zombie.gameObject.activeSelf);
 			Assert.Empty(Engine.Errors);
 		}
 	}
@@ -368,6 +388,9 @@ public class RunTests
 			GameObject flyer = Object.Instantiate(GameScene.Prefab("PlaneEnemy"), new Vector3(0, 1, 25), Quaternion.Euler(0, 90, 0));
 			float Off() { return Vector3.Angle(flyer.transform.forward, car.transform.position - flyer.transform.position); }
 			float off = Off();
+			Vector3 heading = flyer.transform.forward;
+			Engine.Step(1);
+			Assert.InRange(Vector3.Angle(heading, flyer.transform.forward), 1f, 1.6f);   // 90 degrees a second
 			world.Run(0.5f);
 			Assert.True(Off() < off - 30);
 			world.Run(2.5f);

@@ -56,6 +56,8 @@ public class StartTests
 			Assert.Equal(6, balls.Length);
 			Assert.Contains("01,True", balls);
 			Assert.Contains("06,False", balls);
+			Assert.True(gm.IsBallUnLockById("01"));
+			Assert.False(gm.IsBallUnLockById("02"));
 
 			gm.UnLockCharacterById("007");
 			gm.UpdateCoin(250);
