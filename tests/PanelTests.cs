@@ -265,11 +265,12 @@ public class PanelTests
 		}
 	}
 
-	/// <summary>Seeds the roll, taps the spin button and lets the wheel stop.</summary>
-	static void Spin(GameWorld world, int seed)
+	/// <summary>Seeds the roll, taps the spin button, does what is given while it turns and lets the wheel stop.</summary>
+	static void Spin(GameWorld world, int seed, Action whileRolling = null)
 	{
 		Random.InitState(seed);
 		UICamera.Tap("GachaButton");
+		whileRolling?.Invoke();
 		for (int i = 0; i < 80 && GameManager.Instance.prizePanel.theLuckyRoller.IsRolling(); i++) world.Run(0.25f);
 	}
 
@@ -293,12 +294,12 @@ public class PanelTests
 			Assert.Equal("2 TIMES", p.numberLabel.text);
 			Spin(world, 971);   // slot 0 again, the car owned: 1000 coins
 			Assert.Equal(1200, GameManager.Coin);
-			Random.InitState(1);   // slot 2 at 120 degrees: 1 key
-			UICamera.Tap("GachaButton");
-			world.Run(0.5f);
-			UICamera.Tap("CloseButton");   // the wheel still turns: the panel stays
-			Assert.True(p.gameObject.activeSelf);
-			for (int i = 0; i < 80 && p.theLuckyRoller.IsRolling(); i++) world.Run(0.25f);
+			Spin(world, 1, () =>   // slot 2 at 120 degrees: 1 key
+			{
+				world.Run(0.5f);
+				UICamera.Tap("CloseButton");   // the wheel still turns: the panel stays
+				Assert.True(p.gameObject.activeSelf);
+			});
 			Assert.True(Vector3.Angle(wheel.up, new Vector3(-0.866f, -0.5f, 0)) <= 2f);
 			Assert.Equal(1, GameManager.Key);
 			Assert.Equal(new[] { 1000, 1, 0 }, new[] { "Coin", "Key", "GachaTimes" }.Select(k => PlayerPrefs.GetInt(k)));
