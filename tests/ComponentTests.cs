@@ -8,7 +8,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Issue 6: screen capture, vibration, Arabic text, the FPS display and the scene components.</summary>
+/// <summary>Screen capture, vibration, Arabic text, the FPS display and the scene components.</summary>
 public class ComponentTests
 {
 	// ---------------------------------------------------------------- helpers

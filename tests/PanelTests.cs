@@ -4,7 +4,7 @@ using UnityEngine;
 using Random = UnityEngine.Random;
 using Xunit;
 
-/// <summary>Issue 4, jobs 1-6: daily gift, settings, car and ball garages, prize wheel and prize box.</summary>
+/// <summary>Daily gift, settings, car and ball garages, prize wheel and prize box.</summary>
 public class PanelTests
 {
 	static GameObject Main { get { return Camera.main.gameObject; } }

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Issue 5: ads, purchases, sign-in, leaderboards, share and analytics through the phone's plugin.</summary>
+/// <summary>Ads, purchases, sign-in, leaderboards, share and analytics through the phone's plugin.</summary>
 public class PluginTests
 {
 	static int Count(string method) { return AndroidPlugin.Calls.Count(c => c.Method == method); }

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Issue 4, jobs 7-12: activity, pause, end screen, gift box, promo and record panels, language.</summary>
+/// <summary>Activity, pause, end screen, gift box, promo and record panels, language.</summary>
 public class RewardTests
 {
 	static GameObject Find(string path) { return GameObject.Find("UI Root/" + path); }

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Issue 3, jobs 1-7: starting a run, driving, the chain ball, the car body, pickups, zombies and enemies.</summary>
+/// <summary>Starting a run, driving, the chain ball, the car body, pickups, zombies and enemies.</summary>
 public class RunTests
 {
 	static GameManager StartRun(GameWorld w, int seed = 1)

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Issue 2: the start and saved progress.</summary>
+/// <summary>The start and saved progress.</summary>
 public class StartTests
 {
 	[Fact]

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Issue 3, jobs 8-13: the world, the river, health and power, score and level, game over, cameras and effects.</summary>
+/// <summary>The world, the river, health and power, score and level, game over, cameras and effects.</summary>
 public class WorldTests
 {
 	// Seeds for the run's first tiles (all nine share one pick): 5 plain ground, 2 with a river.
