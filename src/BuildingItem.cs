@@ -195,21 +195,21 @@ public class BuildingItem : Destructible
             {
                 if (mPickUpCoin != null)
                 {
-                    pickup = (GameObject)Instantiate(mPickUpCoin);
+                    pickup = Instantiate(mPickUpCoin);
                 }
             }
             else if (lChance < 2.5)
             {
                 if (mPickUpHealth != null)
                 {
-                    pickup = (GameObject)GameObject.Instantiate(mPickUpHealth);
+                    pickup = Instantiate(mPickUpHealth);
                 }
             }
             else if (lChance < 4)
             {
                 if (mPickUpPower != null)
                 {
-                    pickup = (GameObject)GameObject.Instantiate(mPickUpPower);
+                    pickup = Instantiate(mPickUpPower);
                 }
             }
             if (pickup != null)

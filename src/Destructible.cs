@@ -46,7 +46,7 @@ public class Destructible : Avatar
         {
             if(houseFloorObj == null)
             {
-                houseFloorObj = (GameObject)Instantiate(houseFloor);
+                houseFloorObj = Instantiate(houseFloor);
             }
 
             var lScale = Vector3.one;

@@ -46,7 +46,7 @@ public class Effects : MonoBehaviour
 
     public static GameObject Create(GameObject obj, Vector3 aPosition, bool autoDestroy)
     {
-        var lObject = (GameObject)Instantiate(obj);
+        var lObject = Instantiate(obj);
 
         if (autoDestroy)
         {

@@ -166,7 +166,7 @@ public class GameManager : MonoBehaviour {
 		if (mBlackFade != null && GameObject.Find("BlackFade") == null) {
 			// Other methods find the fade by the name "BlackFade" through GameObject.Find, so that
 			// name must stay as it is.
-			GameObject o = (GameObject)Instantiate(mBlackFade);
+			GameObject o = Instantiate(mBlackFade);
 			o.transform.position = new Vector3(0, 0, -10);
 			o.name = "BlackFade";
 		}
@@ -267,7 +267,7 @@ public class GameManager : MonoBehaviour {
 			mPlayer.ClearChainBall();
 			Destroy(mPlayer.gameObject);
 		}
-		mPlayer = Instantiate(characterPrefabs[mCurrentCharId]) as PlayerCtrl;
+		mPlayer = Instantiate(characterPrefabs[mCurrentCharId]);
 		mPlayer.transform.parent = this.transform;
 		mPlayer.transform.position = Vector3.zero;
 
@@ -330,7 +330,7 @@ public class GameManager : MonoBehaviour {
 		// Spawns exactly rote (10) units from the player on the XZ plane, facing the player.
 		Vector2 v = UnityEngine.Random.insideUnitCircle.normalized* rote;
 		Vector3 v3 = mPlayer.transform.position + new Vector3(v.x,0,v.y);
-		GameObject g = (UnityEngine.GameObject)Instantiate(mon, v3, Quaternion.identity);
+		GameObject g = Instantiate(mon, v3, Quaternion.identity);
 		g.transform.LookAt(mPlayer.transform);
 	}
 	

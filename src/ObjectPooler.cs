@@ -116,7 +116,7 @@ public class ObjectPooler : MonoBehaviour
 
         // When every entry is active the pool grows by one. The new copy is active from
         // Instantiate, and pool size has no cap.
-        GameObject newGameObject = GameObject.Instantiate<GameObject>(pool.prefab);
+        GameObject newGameObject = Instantiate(pool.prefab);
         pool.listGameObjects.Add(newGameObject);
         return newGameObject;
     }
@@ -175,7 +175,7 @@ public class ObjectPooler : MonoBehaviour
             return targetGameObject;
         }
 
-        GameObject newGameObject = GameObject.Instantiate<GameObject>(pool.prefab, position, rotation);
+        GameObject newGameObject = Instantiate(pool.prefab, position, rotation);
         pool.listGameObjects.Add(newGameObject);
         return newGameObject;
     }

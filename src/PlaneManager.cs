@@ -89,8 +89,8 @@ public class PlaneManager : MonoBehaviour
 
         // The cell index rounds to the nearest cell centre. With size 30, x 44 gives ceil(29/30) =
         // 1 and x 46 gives ceil(31/30) = 2, so the boundary sits at 45.
-        int px = (int)Mathf.CeilToInt((GameManager.Instance.mPlayer.transform.position.x - (size * 0.5f)) / size);
-        int pz = (int)Mathf.CeilToInt((GameManager.Instance.mPlayer.transform.position.z - (size * 0.5f)) / size);
+        int px = Mathf.CeilToInt((GameManager.Instance.mPlayer.transform.position.x - (size * 0.5f)) / size);
+        int pz = Mathf.CeilToInt((GameManager.Instance.mPlayer.transform.position.z - (size * 0.5f)) / size);
 
         GameObject newGameObject= null;
         // lastPx and lastPz start from their inspector values, so if those differ from the

@@ -50,7 +50,7 @@ public class PlayerCtrl: Avatar {
 	public void InitChainBall(ChainBall mChainBall) {
 		if (isTank)
 			return;
-		chainBall = Instantiate (mChainBall) as ChainBall;
+		chainBall = Instantiate (mChainBall);
 		chainBall.gameObject.transform.position = transform.position;
 		chainBall.SetHook (mChainHook);
 	}

@@ -194,7 +194,7 @@ public class PrizePanel : MonoBehaviour
 		// Start fills randSeeds and characterPrefabs from characters, so every id drawn has its
 		// prefab; an empty characters list makes this throw.
 		randCharacterId = randSeeds[UnityEngine.Random.Range(0, randSeeds.Count)];
-		character = (Character)Instantiate(characterPrefabs[randCharacterId]);
+		character = Instantiate(characterPrefabs[randCharacterId]);
 		character.transform.parent = prizeBoxAncthor.transform;
 		character.transform.localPosition = new Vector3(0, -0.1f, 0);
 		character.SpeedUp();

@@ -17,7 +17,7 @@ public class Projectiles : MonoBehaviour
 	public static GameObject Create(string aPathToObject, Vector3 aPosition)
 	{
 		GameObject _p = Resources.Load (aPathToObject) as GameObject;
-		GameObject instance = Instantiate (_p) as GameObject;
+		GameObject instance = Instantiate (_p);
 		instance.transform.position = aPosition;
 		instance.transform.parent = parentObject.transform;
 		return instance;
@@ -25,7 +25,7 @@ public class Projectiles : MonoBehaviour
 	
 	public static GameObject Create(GameObject obj, Vector3 aPosition)
 	{
-		GameObject instance = Instantiate (obj) as GameObject;
+		GameObject instance = Instantiate (obj);
 		instance.transform.position = aPosition;
 		instance.transform.parent = parentObject.transform;
 		return instance;
