@@ -318,8 +318,7 @@ public class BuildingItem : Destructible
         // reaches exactly 1.
         lPerc = Mathf.Sin(lPerc * 90 * Mathf.Deg2Rad);
 
-        float lTargetPos = 0;
-        lTargetPos = Mathf.Lerp(lTargetPos, 1, lPerc);
+        float lTargetPos = Mathf.Lerp(0, 1, lPerc);
 
         Vector3 lTempPos = sourcePosition - new Vector3(0, lTargetPos, 0);
         base.gameObject.transform.position = lTempPos;

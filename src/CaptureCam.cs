@@ -107,8 +107,7 @@ public class CaptureCam : MonoBehaviour {
 
     void deleteImage(string srcFolder)
     {
-        DirectoryInfo fatherFolder = new DirectoryInfo(srcFolder);
-        FileInfo[] files = fatherFolder.GetFiles();
+        FileInfo[] files = new DirectoryInfo(srcFolder).GetFiles();
         foreach (var file in files)
         {
             if (file.Extension == ".png")

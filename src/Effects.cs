@@ -81,9 +81,6 @@ public class Effects : MonoBehaviour
         // Particle counts grow with the object's size: a 3x4x12 box has magnitude 13, so 26
         // particles; the fewest is 5.
         int ps_count = Mathf.Max(5, Mathf.RoundToInt(lMag) * 2);
-        int ps_2 = ps_count;
-        int ps_3 = ps_count;
-        int ps_smoke = ps_count;
         Vector3 lScale = lSize;
 
         lScale *= 0.8f;
@@ -99,13 +96,13 @@ public class Effects : MonoBehaviour
             switch (ps.name)
             {
                 case "DestructionDebris_PS":
-                    ps.Emit(ps_3);
+                    ps.Emit(ps_count);
                     break;
                 case "DestructionBurst_PS":
-                    ps.Emit(ps_2);
+                    ps.Emit(ps_count);
                     break;
                 case "DestructionSmoke_PS":
-                    ps.Emit(ps_smoke);
+                    ps.Emit(ps_count);
                     break;
             }
         }

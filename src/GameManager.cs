@@ -830,10 +830,9 @@ public class GameManager : MonoBehaviour {
 			PlayerPrefs.SetString("GetDailyGiftDay",contestDate.ToShortDateString());
 			PlayerPrefs.Save();
 		} else {
-			string cont = PlayerPrefs.GetString("GetDailyGiftDay");
 			// ToShortDateString and DateTime.Parse both use the current culture, so a culture
 			// change between runs can make Parse throw.
-			contestDate = System.DateTime.Parse(cont);
+			contestDate = System.DateTime.Parse(PlayerPrefs.GetString("GetDailyGiftDay"));
 		}
 		
 		if (DateTime.Compare(System.DateTime.Now, contestDate) > 0) {
@@ -879,8 +878,7 @@ public class GameManager : MonoBehaviour {
 			return TimeSpan.FromMinutes(10);
 		}
 		
-		DateTime timeNow = getNowTime();
-		TimeSpan timePassed = ClampTimeSpan(timeNow.Subtract(lastSpinTime));
+		TimeSpan timePassed = ClampTimeSpan(getNowTime().Subtract(lastSpinTime));
 		
 		int totalSpinCount = int.Parse (totalSpinsString);
 		
@@ -895,8 +893,7 @@ public class GameManager : MonoBehaviour {
 	/// </summary>
 	private TimeSpan ClampTimeSpan(TimeSpan t)	 {
 		if (t.TotalSeconds < -1) { 			//At least take 1 seconds into account
-			DateTime timeNow = getNowTime();
-			string lastSpinTime = timeNow.ToFileTimeUtc().ToString();
+			string lastSpinTime = getNowTime().ToFileTimeUtc().ToString();
 			PlayerPrefs.SetString("LastFreeSpinDate", lastSpinTime);
 			PlayerPrefs.Save();
 			lastFreeSpinDate = lastSpinTime;
@@ -910,8 +907,7 @@ public class GameManager : MonoBehaviour {
 		int totalSpins = int.Parse(PlayerPrefs.GetString("TotalSpinsCount","0"));
 		totalSpins++;
 		PlayerPrefs.SetString("TotalSpinsCount",totalSpins+string.Empty);
-		DateTime timeNow = getNowTime();
-		string lastSpinTime = timeNow.ToFileTimeUtc().ToString();
+		string lastSpinTime = getNowTime().ToFileTimeUtc().ToString();
 		PlayerPrefs.SetString("LastFreeSpinDate", lastSpinTime);
 		PlayerPrefs.Save();
 		lastFreeSpinDate = lastSpinTime;
@@ -923,8 +919,7 @@ public class GameManager : MonoBehaviour {
 	/// </summary>
 	public DateTime getNowTime() {
 		try {
-			DateTime dateTime = UnbiasedTime.Instance.Now();
-			return dateTime.ToUniversalTime();
+			return UnbiasedTime.Instance.Now().ToUniversalTime();
 		} catch {
 			
 		}

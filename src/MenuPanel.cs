@@ -118,8 +118,7 @@ public class MenuPanel : MonoBehaviour
 	private void GetDailyGift(int index = 0){
 		DateTime lastGetTime;
 		if (!String.IsNullOrEmpty (PlayerPrefs.GetString ("GetDailyGiftDay"))) {
-			string timeStr = PlayerPrefs.GetString ("GetDailyGiftDay");
-			lastGetTime =  DateTime.Parse (timeStr);
+			lastGetTime =  DateTime.Parse (PlayerPrefs.GetString ("GetDailyGiftDay"));
 		} else {
 			// With no stored date, yesterday is saved, so a claim is allowed today.
 			lastGetTime = DateTime.Now.Date.AddDays (-1);
@@ -161,12 +160,11 @@ public class MenuPanel : MonoBehaviour
 		// The stored value is the claimed slot plus one, so it is 1 to 7. After slot 6 it is 7,
 		// which the modulo turns into slot 0 on the next read.
 		PlayerPrefs.SetInt ("GetDailyGiftNum", getGiftNums);
-		DateTime getDate = DateTime.Now.Date;
 
 
 		// Midnight of today in the current culture's short date format, read back with
 		// DateTime.Parse.
-		PlayerPrefs.SetString("GetDailyGiftDay",getDate.ToShortDateString());
+		PlayerPrefs.SetString("GetDailyGiftDay",DateTime.Now.Date.ToShortDateString());
 
 		PlayerPrefs.Save ();
 		UpdateDailyIcon ();
@@ -197,8 +195,7 @@ public class MenuPanel : MonoBehaviour
 			}
 			DateTime lastGetTime;
 			if (!String.IsNullOrEmpty (PlayerPrefs.GetString ("GetDailyGiftDay"))) {
-				string timeStr = PlayerPrefs.GetString ("GetDailyGiftDay");
-				lastGetTime =  DateTime.Parse (timeStr);
+				lastGetTime =  DateTime.Parse (PlayerPrefs.GetString ("GetDailyGiftDay"));
 			} else {
 				lastGetTime = DateTime.Now.Date.AddDays (-1);
 				PlayerPrefs.SetString("GetDailyGiftDay",lastGetTime.ToShortDateString());

@@ -54,7 +54,6 @@ public class PlaneManager : MonoBehaviour
                 break;
         }
 
-        GameObject newGameObject;
         // Nine starting positions: the origin and its eight neighbours at 60 units.
         Vector3[] initPlanePos = new Vector3[9] 
         {new Vector3(0, 0, 0),
@@ -75,7 +74,7 @@ public class PlaneManager : MonoBehaviour
         }
         for (int i = 0; i < initPlanePos.Length; i++)
         {
-            newGameObject = ObjectPooler.instance.GetPooledGameObject(plane.name, initPlanePos[i], Quaternion.identity);
+            ObjectPooler.instance.GetPooledGameObject(plane.name, initPlanePos[i], Quaternion.identity);
         }
        
     }
@@ -92,7 +91,6 @@ public class PlaneManager : MonoBehaviour
         int px = Mathf.CeilToInt((GameManager.Instance.mPlayer.transform.position.x - (size * 0.5f)) / size);
         int pz = Mathf.CeilToInt((GameManager.Instance.mPlayer.transform.position.z - (size * 0.5f)) / size);
 
-        GameObject newGameObject= null;
         // lastPx and lastPz start from their inspector values, so if those differ from the
         // player's first cell, a row spawns on the first frame. Only the row next to the new cell
         // is spawned, even if the player skipped more than one cell in a frame.
@@ -110,7 +108,7 @@ public class PlaneManager : MonoBehaviour
                 plane = mPlanes[Random.Range(1, mPlanes.Count)];
             }
             //生成最右边的一行;
-            newGameObject = ObjectPooler.instance.GetPooledGameObject(plane.name, new Vector3((px + 1) * size, 0, pz * size), Quaternion.identity);
+            ObjectPooler.instance.GetPooledGameObject(plane.name, new Vector3((px + 1) * size, 0, pz * size), Quaternion.identity);
 
             if (Random.Range(0, 10) < 6)
             {
@@ -120,7 +118,7 @@ public class PlaneManager : MonoBehaviour
             {
                 plane = mPlanes[Random.Range(1, mPlanes.Count)];
             }
-            newGameObject = ObjectPooler.instance.GetPooledGameObject(plane.name, new Vector3((px + 1) * size, 0, (pz + 1) * size), Quaternion.identity);
+            ObjectPooler.instance.GetPooledGameObject(plane.name, new Vector3((px + 1) * size, 0, (pz + 1) * size), Quaternion.identity);
 
             if (Random.Range(0, 10) < 8)
             {
@@ -130,7 +128,7 @@ public class PlaneManager : MonoBehaviour
             {
                 plane = mPlanes[Random.Range(1, mPlanes.Count)];
             }
-            newGameObject = ObjectPooler.instance.GetPooledGameObject(plane.name, new Vector3((px + 1) * size, 0, (pz - 1) * size), Quaternion.identity);
+            ObjectPooler.instance.GetPooledGameObject(plane.name, new Vector3((px + 1) * size, 0, (pz - 1) * size), Quaternion.identity);
             #endregion
         }
         else if (px < lastPx)
@@ -145,7 +143,7 @@ public class PlaneManager : MonoBehaviour
                 plane = mPlanes[Random.Range(1, mPlanes.Count)];
             }
             //生成最左边的一行;
-            newGameObject = ObjectPooler.instance.GetPooledGameObject(plane.name, new Vector3((px - 1) * size, 0, pz * size), Quaternion.identity);
+            ObjectPooler.instance.GetPooledGameObject(plane.name, new Vector3((px - 1) * size, 0, pz * size), Quaternion.identity);
 
             if (Random.Range(0, 10) < 6)
             {
@@ -155,7 +153,7 @@ public class PlaneManager : MonoBehaviour
             {
                 plane = mPlanes[Random.Range(1, mPlanes.Count)];
             }
-            newGameObject = ObjectPooler.instance.GetPooledGameObject(plane.name, new Vector3((px - 1) * size, 0, (pz + 1) * size), Quaternion.identity);
+            ObjectPooler.instance.GetPooledGameObject(plane.name, new Vector3((px - 1) * size, 0, (pz + 1) * size), Quaternion.identity);
 
             if (Random.Range(0, 10) < 8)
             {
@@ -165,7 +163,7 @@ public class PlaneManager : MonoBehaviour
             {
                 plane = mPlanes[Random.Range(1, mPlanes.Count)];
             }
-            newGameObject = ObjectPooler.instance.GetPooledGameObject(plane.name, new Vector3((px - 1) * size, 0, (pz - 1) * size), Quaternion.identity);
+            ObjectPooler.instance.GetPooledGameObject(plane.name, new Vector3((px - 1) * size, 0, (pz - 1) * size), Quaternion.identity);
             #endregion
         }
         // X and Z are checked separately, so a diagonal step spawns both a column and a row, and
@@ -182,7 +180,7 @@ public class PlaneManager : MonoBehaviour
                 plane = mPlanes[Random.Range(1, mPlanes.Count)];
             }
             //生成最前面的一行;
-            newGameObject = ObjectPooler.instance.GetPooledGameObject(plane.name, new Vector3(px * size, 0, (pz + 1) * size), Quaternion.identity);
+            ObjectPooler.instance.GetPooledGameObject(plane.name, new Vector3(px * size, 0, (pz + 1) * size), Quaternion.identity);
 
             if (Random.Range(0, 10) < 6)
             {
@@ -192,7 +190,7 @@ public class PlaneManager : MonoBehaviour
             {
                 plane = mPlanes[Random.Range(1, mPlanes.Count)];
             }
-            newGameObject = ObjectPooler.instance.GetPooledGameObject(plane.name, new Vector3((px + 1) * size, 0, (pz + 1) * size), Quaternion.identity);
+            ObjectPooler.instance.GetPooledGameObject(plane.name, new Vector3((px + 1) * size, 0, (pz + 1) * size), Quaternion.identity);
 
             if (Random.Range(0, 10) < 8)
             {
@@ -202,7 +200,7 @@ public class PlaneManager : MonoBehaviour
             {
                 plane = mPlanes[Random.Range(1, mPlanes.Count)];
             }
-            newGameObject = ObjectPooler.instance.GetPooledGameObject(plane.name, new Vector3((px - 1) * size, 0, (pz + 1) * size), Quaternion.identity);
+            ObjectPooler.instance.GetPooledGameObject(plane.name, new Vector3((px - 1) * size, 0, (pz + 1) * size), Quaternion.identity);
 
             #endregion
         }
@@ -218,7 +216,7 @@ public class PlaneManager : MonoBehaviour
                 plane = mPlanes[Random.Range(1, mPlanes.Count)];
             }
             //生成最后面的一行;
-            newGameObject = ObjectPooler.instance.GetPooledGameObject(plane.name, new Vector3(px * size, 0, (pz - 1) * size), Quaternion.identity);
+            ObjectPooler.instance.GetPooledGameObject(plane.name, new Vector3(px * size, 0, (pz - 1) * size), Quaternion.identity);
 
             if (Random.Range(0, 10) < 6)
             {
@@ -228,7 +226,7 @@ public class PlaneManager : MonoBehaviour
             {
                 plane = mPlanes[Random.Range(1, mPlanes.Count)];
             }
-            newGameObject = ObjectPooler.instance.GetPooledGameObject(plane.name, new Vector3((px + 1) * size, 0, (pz - 1) * size), Quaternion.identity);
+            ObjectPooler.instance.GetPooledGameObject(plane.name, new Vector3((px + 1) * size, 0, (pz - 1) * size), Quaternion.identity);
 
             if (Random.Range(0, 10) < 8)
             {
@@ -238,7 +236,7 @@ public class PlaneManager : MonoBehaviour
             {
                 plane = mPlanes[Random.Range(1, mPlanes.Count)];
             }
-            newGameObject = ObjectPooler.instance.GetPooledGameObject(plane.name, new Vector3((px - 1) * size, 0, (pz - 1) * size), Quaternion.identity);
+            ObjectPooler.instance.GetPooledGameObject(plane.name, new Vector3((px - 1) * size, 0, (pz - 1) * size), Quaternion.identity);
             #endregion 
         }
         // Updated every frame, so each cell change spawns only once.
