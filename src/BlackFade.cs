@@ -65,7 +65,7 @@ public class BlackFade : MonoBehaviour
         // ShowLoading.
         if (Mathf.Abs(0.0f - Alpha) < 0.1f)
         {
-            spiteBg.color = new Color(1, 1, 1, 1);
+            spiteBg.color = Color.white;
             Alpha = 1.0f;
             alphaTarget = 1.0f;
             fade = false;

@@ -858,7 +858,7 @@ public class GameManager : MonoBehaviour {
 			// With at most one total spin recorded, no wait applies. Otherwise the clock starts
 			// now and the full 10-minute wait is returned.
 			if(totalSpins <= 1) {
-				return  TimeSpan.FromMinutes(0);
+				return  TimeSpan.Zero;
 			} else {
 				SetLastFreeSpinDateAsNow();
 				return TimeSpan.FromMinutes(10); 		//Wheel not possible for 10 minutes
@@ -897,7 +897,7 @@ public class GameManager : MonoBehaviour {
 			PlayerPrefs.SetString("LastFreeSpinDate", lastSpinTime);
 			PlayerPrefs.Save();
 			lastFreeSpinDate = lastSpinTime;
-			return TimeSpan.FromMinutes(0);					//No Spinning going back
+			return TimeSpan.Zero;					//No Spinning going back
 		}
 		return t;
 	}

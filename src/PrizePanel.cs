@@ -288,7 +288,7 @@ public class PrizePanel : MonoBehaviour
 
 		if (reelState1 == ReelState.Run)
 		{
-			reel1.Rotate(new Vector3(1, 0, 0), reelSpeed1);
+			reel1.Rotate(Vector3.right, reelSpeed1);
 		}
 		else if (reelState1 == ReelState.Slowing)
 		{
@@ -303,12 +303,12 @@ public class PrizePanel : MonoBehaviour
 				reelState1 = ReelState.Stop;
 				reel1.localRotation = Quaternion.Euler(reelRandAngle1, 0, 0);
 			}
-			reel1.Rotate(new Vector3(1, 0, 0), reelSpeed1);
+			reel1.Rotate(Vector3.right, reelSpeed1);
 		}
 
 		if (reelState2 == ReelState.Run)
 		{
-			reel2.Rotate(new Vector3(1, 0, 0), reelSpeed2);
+			reel2.Rotate(Vector3.right, reelSpeed2);
 		}
 		else if (reelState2 == ReelState.Slowing)
 		{
@@ -321,12 +321,12 @@ public class PrizePanel : MonoBehaviour
 				reelState2 = ReelState.Stop;
 				reel2.localRotation = Quaternion.Euler(reelRandAngle2, 0, 0);
 			}
-			reel2.Rotate(new Vector3(1, 0, 0), reelSpeed2);
+			reel2.Rotate(Vector3.right, reelSpeed2);
 		}
 
 		if (reelState3 == ReelState.Run)
 		{
-			reel3.Rotate(new Vector3(1, 0, 0), reelSpeed3);
+			reel3.Rotate(Vector3.right, reelSpeed3);
 		}
 		else if (reelState3 == ReelState.Slowing)
 		{
@@ -339,7 +339,7 @@ public class PrizePanel : MonoBehaviour
 				reelState3 = ReelState.Stop;
 				reel3.localRotation = Quaternion.Euler(reelRandAngle3, 0, 0);
 			}
-			reel3.Rotate(new Vector3(1, 0, 0), reelSpeed3);
+			reel3.Rotate(Vector3.right, reelSpeed3);
 		}
 
 		// The End check makes GachaEnd start only once per spin even though Update keeps running.

@@ -38,7 +38,7 @@ public class TheLuckyRoller : MonoBehaviour {
 	static System.Action bg;
 	// Use this for initialization
 	void Start () {
-		targetDir =new  Vector3 (0, 1, 0);
+		targetDir = Vector3.up;
 	}
 
 	void Update () {
