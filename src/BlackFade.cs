@@ -6,7 +6,7 @@ public class BlackFade : MonoBehaviour
     public Sprite spiteBgEN;
     public Sprite spiteBgCN;
     //rate at which to fade
-    private float Delay = 5.0f;
+    private float fadeRate = 5.0f;
     //used to change smoothly from 1 to 0 or 0 to 1.
     private float alphaTarget = 0.0f;
     //current opaqueness
@@ -57,7 +57,7 @@ public class BlackFade : MonoBehaviour
             //get current opaqueness
             Alpha = spiteBg.color.a;
             //Produce a smooth fade out and fade in,instead of being blocked share,from great to small.
-            Alpha = Mathf.Lerp(Alpha, alphaTarget, Delay * Time.deltaTime);
+            Alpha = Mathf.Lerp(Alpha, alphaTarget, fadeRate * Time.deltaTime);
             spiteBg.color = new Color(1, 1, 1, Alpha);
         }
         // This check also runs when no fade is active. Alpha starts at 0, so the first Update

@@ -226,8 +226,8 @@ public class BuildingItem : Destructible
     {
         destructionEmitter = Effects.Create("BuildingDestructionEmitter", base.gameObject.transform.position, true);
         bounds = base.gameObject.GetComponent<Renderer>().bounds;
-        var lScale = bounds.size;
-        destructionEmitter.transform.localScale = new Vector3(lScale.x, 1, lScale.z);
+        var lSize = bounds.size;
+        destructionEmitter.transform.localScale = new Vector3(lSize.x, 1, lSize.z);
 
         // minY is worked out from sourcePosition, so Hurt must have set it first.
         minY = sourcePosition.y - bounds.size.y;

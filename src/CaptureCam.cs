@@ -25,7 +25,7 @@ public class CaptureCam : MonoBehaviour {
         cameraComponent.targetTexture = null;
     }
 
-    private Texture2D pola = null;
+    private Texture2D lastScreenShot = null;
     private const float polaroidScale = 0.33f;
     public void WriteCapture(string fileName, Image polaroidRenderer)
     {
@@ -34,9 +34,9 @@ public class CaptureCam : MonoBehaviour {
         {
             Texture2D screenShot = new Texture2D(captureWidth, captureHeight, TextureFormat.RGB24,false);
             // The previous capture's picture (and a sprite cut from it) is freed.
-            if (polaroidRenderer.sprite != null && polaroidRenderer.sprite.texture == pola) Destroy(polaroidRenderer.sprite);
-            if (pola != null) Destroy(pola);
-            pola = screenShot;
+            if (polaroidRenderer.sprite != null && polaroidRenderer.sprite.texture == lastScreenShot) Destroy(polaroidRenderer.sprite);
+            if (lastScreenShot != null) Destroy(lastScreenShot);
+            lastScreenShot = screenShot;
             //激活渲染纹理读取信息
             UnityEngine.RenderTexture.active = rt;
             // ReadPixels reads from RenderTexture.active, so rt must be active first. It is
@@ -62,8 +62,8 @@ public class CaptureCam : MonoBehaviour {
         if (rt != null)
         {
             Texture2D screenShot = new Texture2D(captureWidth, captureHeight, TextureFormat.RGB24, false);
-            if (pola != null) Destroy(pola);
-            pola = screenShot;
+            if (lastScreenShot != null) Destroy(lastScreenShot);
+            lastScreenShot = screenShot;
             //激活渲染纹理读取信息
             UnityEngine.RenderTexture.active = rt;
             screenShot.ReadPixels(new Rect(0, 0, captureWidth, captureHeight), 0, 0);

@@ -6,12 +6,12 @@ public class Coin : MonoBehaviour
     #region Unity Function
     void Start()
     {
-        isCollidered = false;
+        isCollected = false;
     }
 
     void OnEnable()
     {
-        isCollidered = false;
+        isCollected = false;
     }
 
     void Update()
@@ -23,14 +23,14 @@ public class Coin : MonoBehaviour
     {
         // The flag stops a second player collider from paying out again before Destroy takes
         // effect at the end of the frame.
-        if (other.tag.Equals("Player") && (!isCollidered))
+        if (other.tag.Equals("Player") && (!isCollected))
         {
             // Each count is worth 10, e.g. count 3 adds 30 to this run's total and to UpdateCoin.
             GameManager.GetCoinThisPlay += count * 10;
             GameManager.Instance.UpdateCoin(count * 10);
 
             SoundManager.Instance.PlaySoundByType(GameSoundType.PickUpCoin);
-            isCollidered = true;
+            isCollected = true;
             Destroy(this.gameObject);
         }
     }
@@ -44,7 +44,7 @@ public class Coin : MonoBehaviour
     #endregion
 
     #region Fild Attribute
-    bool isCollidered;
+    bool isCollected;
     public int count = 1;
     #endregion
 

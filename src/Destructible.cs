@@ -152,10 +152,10 @@ public class Destructible : Avatar
     /// <summary>
     /// 被子弹击中
     /// </summary>
-    public void BulletHit(int hp = 1)
+    public void BulletHit(int damage = 1)
     {
         // The killing hit skips the flash and goes to Hurt.
-        mHp -= hp;
+        mHp -= damage;
         if (mHp <= 0)
         {
             //被击中

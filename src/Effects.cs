@@ -23,12 +23,12 @@ public class Effects : MonoBehaviour
     /// <summary>
     /// Creates an effect by a given id (from the object pool)
     /// </summary>
-    /// <param name="aPathToObject"></param>
+    /// <param name="aPoolName"></param>
     /// <param name="aPosition"></param>
     /// <returns></returns>
-    public static GameObject Create(string aPathToObject, Vector3 aPosition, bool autoDestroy)
+    public static GameObject Create(string aPoolName, Vector3 aPosition, bool autoDestroy)
     {
-        var lObject = ObjectPooler.instance.GetPooledGameObject(aPathToObject);
+        var lObject = ObjectPooler.instance.GetPooledGameObject(aPoolName);
 
         if (autoDestroy)
         {
@@ -61,21 +61,21 @@ public class Effects : MonoBehaviour
 
     public static GameObject AddDestruction(GameObject anObject)
     {
-        Bounds lRend;
+        Bounds lBounds;
 
         // The bounds come from the MeshRenderer when there is one, or else the BoxCollider, which
         // must be present.
         if (anObject.GetComponent<MeshRenderer>() == null)
         {
-            lRend = anObject.GetComponent<BoxCollider>().bounds;
+            lBounds = anObject.GetComponent<BoxCollider>().bounds;
         }
         else
         {
-            lRend = anObject.GetComponent<MeshRenderer>().bounds;
+            lBounds = anObject.GetComponent<MeshRenderer>().bounds;
         }
 
 
-        var lSize = lRend.size;
+        var lSize = lBounds.size;
         var lMag = Vector3.Magnitude(lSize);
 
         // Particle counts grow with the object's size: a 3x4x12 box has magnitude 13, so 26
@@ -107,9 +107,9 @@ public class Effects : MonoBehaviour
             }
         }
 
-        lObject.transform.position = lRend.center;
+        lObject.transform.position = lBounds.center;
         // The effect is moved from the bounds centre down to the base of the object.
-        lObject.transform.Translate(0, -lRend.size.y * 0.5f, 0);
+        lObject.transform.Translate(0, -lBounds.size.y * 0.5f, 0);
         lObject.AddComponent<DestroyOnParticlesDone>().SetIsInObjectPool();
         lObject.transform.parent = parentObject.transform;
 
@@ -119,15 +119,15 @@ public class Effects : MonoBehaviour
     public static void Reset()
     {
         var list = parentObject.GetComponentsInChildren<Transform>(true);
-        foreach(var transform in list)
+        foreach(var child in list)
         {
-            if(transform == parentObject.transform)
+            if(child == parentObject.transform)
             {
                 continue;
             }
 
             // Every object under _Effects is destroyed, pooled ones as well.
-            Destroy(transform.gameObject);
+            Destroy(child.gameObject);
         }
     }
 

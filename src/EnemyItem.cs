@@ -21,7 +21,7 @@ public class EnemyItem : Destructible
     //是否瞄准玩家
     public bool mIsLookAtPlayer;
     //发射速率计时器
-    private float rateOfFire;
+    private float cooldown;
 
     [Header("TankAI")]
     public bool isEnableTankAI = false;     //是否启动追踪AI
@@ -95,10 +95,10 @@ public class EnemyItem : Destructible
         { return; }
 
         //计算速射
-        rateOfFire = Mathf.Max(0, rateOfFire - Time.deltaTime);
-        if (rateOfFire == 0)
+        cooldown = Mathf.Max(0, cooldown - Time.deltaTime);
+        if (cooldown == 0)
         {
-            rateOfFire = this.sourceRateOfFire;
+            cooldown = this.sourceRateOfFire;
             // Each shot fires a bullet from every fire point, all with the fire body's rotation,
             // not the fire point's.
             for (int i = 0; i < mFirePoint.Count; i++)

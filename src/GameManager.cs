@@ -166,9 +166,9 @@ public class GameManager : MonoBehaviour {
 		if (mBlackFade != null && GameObject.Find("BlackFade") == null) {
 			// Other methods find the fade by the name "BlackFade" through GameObject.Find, so that
 			// name must stay as it is.
-			GameObject o = Instantiate(mBlackFade);
-			o.transform.position = new Vector3(0, 0, -10);
-			o.name = "BlackFade";
+			GameObject blackFade = Instantiate(mBlackFade);
+			blackFade.transform.position = new Vector3(0, 0, -10);
+			blackFade.name = "BlackFade";
 		}
 		SDKManager.Instance.InitSDK();
 		if (!SignatureVerify.IsCorrect()) {
@@ -325,35 +325,35 @@ public class GameManager : MonoBehaviour {
 		return mPlayer;
 	}
 
-	float rote = 10;
-	public void SetMonster(GameObject mon) {
-		// Spawns exactly rote (10) units from the player on the XZ plane, facing the player.
-		Vector2 v = UnityEngine.Random.insideUnitCircle.normalized* rote;
-		Vector3 v3 = mPlayer.transform.position + new Vector3(v.x,0,v.y);
-		GameObject g = Instantiate(mon, v3, Quaternion.identity);
-		g.transform.LookAt(mPlayer.transform);
+	float spawnDistance = 10;
+	public void SetMonster(GameObject monsterPrefab) {
+		// Spawns exactly spawnDistance (10) units from the player on the XZ plane, facing the player.
+		Vector2 offset = UnityEngine.Random.insideUnitCircle.normalized* spawnDistance;
+		Vector3 spawnPosition = mPlayer.transform.position + new Vector3(offset.x,0,offset.y);
+		GameObject monster = Instantiate(monsterPrefab, spawnPosition, Quaternion.identity);
+		monster.transform.LookAt(mPlayer.transform);
 	}
 	
 	#region game property methods
 
-	public void AddScore(int v) {
-		Score += v;
+	public void AddScore(int amount) {
+		Score += amount;
 		
-		gamePanel.UpdatePlayerLevelAddScore(v);
+		gamePanel.UpdatePlayerLevelAddScore(amount);
 	}
 	
 	/// <summary>
-	/// v can be negative for spending. The result is written to PlayerPrefs at once, and the Coin
+	/// amount can be negative for spending. The result is written to PlayerPrefs at once, and the Coin
 	/// setter plays the label tween.
 	/// </summary>
-	public void UpdateCoin(int v) {
-		Coin += v;
+	public void UpdateCoin(int amount) {
+		Coin += amount;
 		PlayerPrefs.SetInt("Coin", Coin);
 		PlayerPrefs.Save();
 	}
 	
-	public void UpdateKey(int v) {
-		Key += v;
+	public void UpdateKey(int amount) {
+		Key += amount;
 		PlayerPrefs.SetInt("Key", Key);
 		PlayerPrefs.Save();
 	}
@@ -667,39 +667,39 @@ public class GameManager : MonoBehaviour {
 		
 		string chars = PlayerPrefs.GetString("Characters"); 
 		if (!chars.Equals(string.Empty)) {
-			string[] a = chars.Split(';');
-			string[] b;
-			foreach (string e in a) {
-				// Each entry needs a comma, or b[1] throws IndexOutOfRangeException.
-				b = e.Split(',');
-				characterData[b[0]] = b[1];
+			string[] entries = chars.Split(';');
+			string[] pair;
+			foreach (string entry in entries) {
+				// Each entry needs a comma, or pair[1] throws IndexOutOfRangeException.
+				pair = entry.Split(',');
+				characterData[pair[0]] = pair[1];
 			}
 		} 
 		
 		string charAds = PlayerPrefs.GetString("CharacterAds"); 
 		if (!charAds.Equals(string.Empty)) {
-			string[] a = charAds.Split(';');
-			string[] b;
-			foreach (string e in a) {
-				b = e.Split(',');
-				characterAdsData[b[0]] = b[1];
+			string[] entries = charAds.Split(';');
+			string[] pair;
+			foreach (string entry in entries) {
+				pair = entry.Split(',');
+				characterAdsData[pair[0]] = pair[1];
 			}
 		} 
 		
 		ballCharData.Clear();
 		ballCharPrefabs.Clear();
-		foreach (BallData b in mPlayerBallPrefabs) {
-			ballCharPrefabs.Add(b.id, b.prefab);
-			ballCharData.Add(b.id, b.unlocked);
+		foreach (BallData ball in mPlayerBallPrefabs) {
+			ballCharPrefabs.Add(ball.id, ball.prefab);
+			ballCharData.Add(ball.id, ball.unlocked);
 		}
 		
 		string balls = PlayerPrefs.GetString("Balls"); 
 		if (!balls.Equals(string.Empty)) {
-			string[] a = balls.Split(';');
-			string[] b;
-			foreach (string e in a) {
-				b = e.Split(',');
-				ballCharData[b[0]] = b[1];
+			string[] entries = balls.Split(';');
+			string[] pair;
+			foreach (string entry in entries) {
+				pair = entry.Split(',');
+				ballCharData[pair[0]] = pair[1];
 			}
 		} 
 		
@@ -823,20 +823,20 @@ public class GameManager : MonoBehaviour {
 	/// written here after the first run.
 	/// </summary>
 	public void CheckDailyGift() {
-		DateTime contestDate;
+		DateTime lastGiftDay;
 		if (string.IsNullOrEmpty(PlayerPrefs.GetString("GetDailyGiftDay"))) {
 			// First run stores yesterday, so the gift shows immediately.
-			contestDate = DateTime.Now.Date.AddDays(-1); 
-			PlayerPrefs.SetString("GetDailyGiftDay",contestDate.ToShortDateString());
+			lastGiftDay = DateTime.Now.Date.AddDays(-1); 
+			PlayerPrefs.SetString("GetDailyGiftDay",lastGiftDay.ToShortDateString());
 			PlayerPrefs.Save();
 		} else {
 			// ToShortDateString and DateTime.Parse both use the current culture, so a culture
 			// change between runs can make Parse throw.
-			contestDate = System.DateTime.Parse(PlayerPrefs.GetString("GetDailyGiftDay"));
+			lastGiftDay = System.DateTime.Parse(PlayerPrefs.GetString("GetDailyGiftDay"));
 		}
 		
-		if (DateTime.Compare(System.DateTime.Now, contestDate) > 0) {
-			if (System.DateTime.Now.Date != contestDate.Date) {
+		if (DateTime.Compare(System.DateTime.Now, lastGiftDay) > 0) {
+			if (System.DateTime.Now.Date != lastGiftDay.Date) {
 				menuPanel.ShowDailyGift();
 				CanSendKey = true;
 			}

@@ -9,12 +9,12 @@ public class Health : MonoBehaviour
     #region Unity Function
     void Start()
     {
-        isCollidered = false;
+        isCollected = false;
     }
 
     void OnEnable()
     {
-        isCollidered = false;
+        isCollected = false;
      
         // Random.Range(0,10) returns 0 to 9, so 4 in 10 pickups are big (50 health with the big
         // mesh) and 6 in 10 small (20). This is rerolled on every enable and replaces the
@@ -39,11 +39,11 @@ public class Health : MonoBehaviour
     void OnTriggerEnter(Collider other)
     {
         // The flag stops a second player collider from healing again before Destroy takes effect.
-        if (other.tag.Equals("Player") && (!isCollidered))
+        if (other.tag.Equals("Player") && (!isCollected))
         {
             GameManager.Instance.mPlayer.AddBlood(count);
             SoundManager.Instance.PlaySoundByType(GameSoundType.PickUpHealth);
-            isCollidered = true;
+            isCollected = true;
             Destroy(this.gameObject);
         }
     }
@@ -57,7 +57,7 @@ public class Health : MonoBehaviour
     #endregion
 
     #region Fild Attribute
-    bool isCollidered;
+    bool isCollected;
     public int count = 10;
     #endregion
 

@@ -78,11 +78,11 @@ public class ObjectPooler : MonoBehaviour
         GameObject targetGameObject = null;
 
         // Linear scan that takes the first inactive entry.
-        foreach (GameObject gameObject in list)
+        foreach (GameObject pooled in list)
         {
-            if (!gameObject.activeSelf)
+            if (!pooled.activeSelf)
             {
-                targetGameObject = gameObject;
+                targetGameObject = pooled;
                 break;
             }
         }
@@ -137,11 +137,11 @@ public class ObjectPooler : MonoBehaviour
         List<GameObject> list = pool.listGameObjects;
         GameObject targetGameObject = null;
 
-        foreach (GameObject gameObject in list)
+        foreach (GameObject pooled in list)
         {
-            if (!gameObject.activeSelf)
+            if (!pooled.activeSelf)
             {
-                targetGameObject = gameObject;
+                targetGameObject = pooled;
                 break;
             }
         }

@@ -13,7 +13,7 @@ public class PlaneCtrl : MonoBehaviour
     public List<GameObject> mBuildingItemDesert, mBuildingItemGrass, mBuildingItemDark, mBuildingItemDebug;
     public List<GameObject> mMineItem;
 
-    GameObject groundObj;
+    GameObject buildingObj;
 
     #region Unity Function
     void OnEnable()
@@ -47,10 +47,10 @@ public class PlaneCtrl : MonoBehaviour
 
         // The true argument includes inactive children, so buildings switched off during the
         // tile's last use are shown again.
-        Destructible[] mbuildings = this.transform.GetComponentsInChildren<Destructible>(true);
-        for (int i = 0; i < mbuildings.Length; i++)
+        Destructible[] destructibles = this.transform.GetComponentsInChildren<Destructible>(true);
+        for (int i = 0; i < destructibles.Length; i++)
         {
-            mbuildings[i].gameObject.SetActive(true);
+            destructibles[i].gameObject.SetActive(true);
         }
 
         StartCoroutine(InitBuildItem());
@@ -67,9 +67,9 @@ public class PlaneCtrl : MonoBehaviour
         if (mBuildingItem.Count > 0)
         {
             // The pool key is the prefab's name, so a pool must exist under that name.
-            groundObj = ObjectPooler.instance.GetPooledGameObject(mBuildingItem[rand].name);
-            groundObj.transform.parent = this.transform;
-            groundObj.transform.localPosition = Vector3.zero;
+            buildingObj = ObjectPooler.instance.GetPooledGameObject(mBuildingItem[rand].name);
+            buildingObj.transform.parent = this.transform;
+            buildingObj.transform.localPosition = Vector3.zero;
         }
 
         yield return new WaitForSeconds(0.05f);
@@ -113,10 +113,10 @@ public class PlaneCtrl : MonoBehaviour
                 > (size * 1.5f))
         {
             // The building is set 0.05 s after the enable, so a tile leaving sooner has none.
-            if (groundObj != null)
+            if (buildingObj != null)
             {
-                ObjectPooler.instance.DestroyGameObject(groundObj);
-                groundObj = null;
+                ObjectPooler.instance.DestroyGameObject(buildingObj);
+                buildingObj = null;
             }
             ObjectPooler.instance.DestroyGameObject(gameObject);
         }

@@ -26,7 +26,7 @@ public class PlaneItem : Avatar
     //是否瞄准玩家
     public bool mIsLookAtPlayer;
     //发射速率计时器
-    private float rateOfFire;
+    private float cooldown;
     //攻击区域
     public float mLookAtArea = 10;
 
@@ -62,11 +62,11 @@ public class PlaneItem : Avatar
         var targetDir = GameManager.Instance.mPlayer.transform.position - this.transform.position;
         // Steering is kept flat so the plane holds its height.
         targetDir.y = 0f;
-        float str = rotSpeed * Mathf.Deg2Rad * Time.deltaTime;
+        float step = rotSpeed * Mathf.Deg2Rad * Time.deltaTime;
 
 		// The plane turns at most rotSpeed degrees per second (RotateTowards takes radians), so it
 		// flies in curves.
-		Vector3 rotDir = Vector3.RotateTowards (this.transform.forward, targetDir, str, 0);
+		Vector3 rotDir = Vector3.RotateTowards (this.transform.forward, targetDir, step, 0);
 
 		Debug.DrawRay (this.transform.position, rotDir, Color.red);
 
@@ -92,11 +92,11 @@ public class PlaneItem : Avatar
         { return; }
 
         //计算速射
-        rateOfFire = Mathf.Max(0, rateOfFire - Time.deltaTime);
+        cooldown = Mathf.Max(0, cooldown - Time.deltaTime);
 
-        if (rateOfFire == 0)
+        if (cooldown == 0)
         {
-            rateOfFire = this.sourceRateOfFire;
+            cooldown = this.sourceRateOfFire;
             for (int i = 0; i < mFirePoint.Count; i++)
             {
                 //生成子弹

@@ -28,11 +28,11 @@ public class PlayAdsTV : MonoBehaviour {
         if (Input.GetMouseButtonUp(0))
         {
             Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
-            RaycastHit mRaycastHit;
+            RaycastHit hit;
 
-            if (Physics.Raycast(ray, out mRaycastHit))
+            if (Physics.Raycast(ray, out hit))
             {
-                if (mRaycastHit.collider.tag == "AdsTV")
+                if (hit.collider.tag == "AdsTV")
                 {
                     GameManager.Instance.PlayAdsToGetBouns();
                 }

@@ -31,7 +31,7 @@ public class PlayerCtrl: Avatar {
 	private ChainBall chainBall;
 
 	private bool isRevive = false;
-	private bool hasRevive = false;
+	private bool reviveOffered = false;
 	private bool tLeft = false;
 	private bool tRight = false;
 
@@ -40,17 +40,17 @@ public class PlayerCtrl: Avatar {
 		myRig = GetComponent<Rigidbody> ();
 		tLeft = false;
 		tRight = false;
-		hasRevive = false;
+		reviveOffered = false;
 
 		health = healthMax;
 		power = powerMax;
 		InvokeRepeating ("HurtPower", 0.2f ,0.8f);
 	}
 	
-	public void InitChainBall(ChainBall mChainBall) {
+	public void InitChainBall(ChainBall chainBallPrefab) {
 		if (isTank)
 			return;
-		chainBall = Instantiate (mChainBall);
+		chainBall = Instantiate (chainBallPrefab);
 		chainBall.gameObject.transform.position = transform.position;
 		chainBall.SetHook (mChainHook);
 	}
@@ -125,11 +125,11 @@ public class PlayerCtrl: Avatar {
 		}
 	}
 
-	public void PowerScore(float s){
-		AddPower(powerMax * s);
+	public void PowerScore(float share){
+		AddPower(powerMax * share);
 	}
 
-	public void Hurt(float v, bool isRiver = false) {
+	public void Hurt(float damage, bool isRiver = false) {
 		if (GameManager.Instance.mGameState != GameState.GameRun)
 			return;
 
@@ -139,18 +139,18 @@ public class PlayerCtrl: Avatar {
 		if (isRevive)
 			return;
 
-		health -= v;
+		health -= damage;
 		GameManager.Instance.gamePanel.UpdateBloodBar (health / healthMax, false);
-		GameManager.Instance.gamePanel.UpdatePlayerBlood ((int) v * -1);
+		GameManager.Instance.gamePanel.UpdatePlayerBlood ((int) damage * -1);
 
 		if (health <= 0) {
-			if (!isRiver && GameManager.HighScore > 0 && GameManager.Score >= 30 && CanPlayAds() && !hasRevive) {
+			if (!isRiver && GameManager.HighScore > 0 && GameManager.Score >= 30 && CanPlayAds() && !reviveOffered) {
 				GameManager.Instance.PreRevive();
 
 				if (chainBall) {
 					chainBall.StopBall();
 				}
-				hasRevive = true;
+				reviveOffered = true;
 			} else {
 				if (chainBall) {
 					chainBall.StopBall();
@@ -224,23 +224,23 @@ public class PlayerCtrl: Avatar {
 		StopCoroutine (PlayerIsReviving ());
 	}
 
-	public void AddBlood(float v) {
+	public void AddBlood(float amount) {
 		if (GameManager.Instance.mGameState != GameState.GameRun)
 			return;
 
-		health += v;
-		GameManager.Instance.gamePanel.UpdatePlayerBlood ((int) v);
+		health += amount;
+		GameManager.Instance.gamePanel.UpdatePlayerBlood ((int) amount);
 		if (health > healthMax) {
 			health = healthMax;
 		} 
 		GameManager.Instance.gamePanel.UpdateBloodBar (health / healthMax, true);
 	}
 
-	public void AddPower(float v) {
+	public void AddPower(float amount) {
 		if (GameManager.Instance.mGameState != GameState.GameRun)
 			return;
 		
-		power += v;
+		power += amount;
 		if (power > powerMax) {
 			power = powerMax;
 		}
@@ -258,13 +258,13 @@ public class PlayerCtrl: Avatar {
 		power -= 2;
 		GameManager.Instance.gamePanel.UpdatePowerBar (power / powerMax, false);
 		if (power <= 0) {
-			if (GameManager.HighScore > 0 && GameManager.Score >= 30 && CanPlayAds() && !hasRevive) {
+			if (GameManager.HighScore > 0 && GameManager.Score >= 30 && CanPlayAds() && !reviveOffered) {
 				GameManager.Instance.PreRevive();
 
 				if (chainBall) {
 					chainBall.StopBall();
 				}
-				hasRevive = true;
+				reviveOffered = true;
 			} else {
 				if (chainBall) {
 					chainBall.StopBall();

@@ -9,7 +9,7 @@ public class Power : MonoBehaviour
     #region Unity Function
     void Start()
     {
-        isCollidered = false;
+        isCollected = false;
         // The mesh is picked only in Start, once per instance. An empty list leaves the mesh
         // already on the filter.
         if (powerMeshs.Count>0)
@@ -20,7 +20,7 @@ public class Power : MonoBehaviour
 
     void OnEnable()
     {
-        isCollidered = false;
+        isCollected = false;
     }
 
     void Update()
@@ -30,13 +30,13 @@ public class Power : MonoBehaviour
 
     void OnTriggerEnter(Collider other)
     {
-        if (other.tag.Equals("Player") && (!isCollidered))
+        if (other.tag.Equals("Player") && (!isCollected))
         {
             // Scaled by 8, e.g. the default count of 1 gives 8 power.
             GameManager.Instance.mPlayer.AddPower(count*8);
 
             SoundManager.Instance.PlaySoundByType(GameSoundType.PickUpPower);
-            isCollidered = true;
+            isCollected = true;
             Destroy(this.gameObject);
         }
     }
@@ -50,7 +50,7 @@ public class Power : MonoBehaviour
     #endregion
 
     #region Fild Attribute
-    bool isCollidered;
+    bool isCollected;
     public int count = 1;
     #endregion
 

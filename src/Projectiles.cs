@@ -16,8 +16,8 @@ public class Projectiles : MonoBehaviour
 	
 	public static GameObject Create(string aPathToObject, Vector3 aPosition)
 	{
-		GameObject _p = Resources.Load (aPathToObject) as GameObject;
-		GameObject instance = Instantiate (_p);
+		GameObject prefab = Resources.Load (aPathToObject) as GameObject;
+		GameObject instance = Instantiate (prefab);
 		instance.transform.position = aPosition;
 		instance.transform.parent = parentObject.transform;
 		return instance;

@@ -6,10 +6,10 @@ public class RandSkins : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
-		int v = Random.Range (0, meshes.Length);
+		int skinIndex = Random.Range (0, meshes.Length);
 		for (int i = 0; i < meshes.Length; ++i) {
 			meshes[i].SetActive(false);
-			if (i == v) {
+			if (i == skinIndex) {
 				meshes[i].SetActive(true);
 			}
 		}

@@ -12,7 +12,7 @@ public class TankSkill: MonoBehaviour {
 	public float mLookAtArea = 10f;
 	public bool mIsLookAtPlayer = false;
 	public float sourceRateOfFire;
-	private float rateOfFire;
+	private float cooldown;
 	private List<Collider> closeColliders;
 
 	void Start () {
@@ -28,7 +28,7 @@ public class TankSkill: MonoBehaviour {
 	}
 
 	public void AtkCondition() {
-		float lastDis = mLookAtArea - 1f;
+		float searchRadius = mLookAtArea - 1f;
 		GameObject closeObj = null;
 		
 		Collider[] colliders = Physics.OverlapSphere(gameObject.transform.position, mLookAtArea, LayerMask.GetMask("Destructible"));
@@ -36,7 +36,7 @@ public class TankSkill: MonoBehaviour {
 		closeColliders.Clear();
 		
 		for (int i = 0; i < colliders.Length; ++i) {
-			if (Vector3.Distance(transform.position, colliders[i].gameObject.transform.position) <= lastDis) {
+			if (Vector3.Distance(transform.position, colliders[i].gameObject.transform.position) <= searchRadius) {
 				closeColliders.Add(colliders[i]);
 			}
 		}
@@ -80,9 +80,9 @@ public class TankSkill: MonoBehaviour {
 			}
 		}
 		
-		rateOfFire = Mathf.Max (0, rateOfFire - Time.deltaTime);		
-		if (rateOfFire == 0) {
-			rateOfFire = sourceRateOfFire;
+		cooldown = Mathf.Max (0, cooldown - Time.deltaTime);		
+		if (cooldown == 0) {
+			cooldown = sourceRateOfFire;
 			for (int i = 0; i < mFirePoint.Count; ++i) {
 				GameObject obj = Projectiles.Create(mBullet, mFirePoint[i].position);
 				obj.transform.rotation = mFireBody.rotation;

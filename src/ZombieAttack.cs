@@ -3,7 +3,7 @@ using UnityEngine;
 public class ZombieAttack : MonoBehaviour {
 
     public Zombie zombieParent; //Reference Zombie Data    
-    float rateOfFire = 0;       //Attack Speed
+    float cooldown = 0;       //Seconds until the next bite
 
     void Start () {
         
@@ -17,7 +17,7 @@ public class ZombieAttack : MonoBehaviour {
         }
 
         // Counts the cooldown down to zero; it is paused while the zombie is dead.
-        rateOfFire = Mathf.Max(0, rateOfFire - Time.deltaTime);
+        cooldown = Mathf.Max(0, cooldown - Time.deltaTime);
     }
 
     void OnTriggerEnter(Collider other)
@@ -26,9 +26,9 @@ public class ZombieAttack : MonoBehaviour {
         {
             // Hits only when the cooldown has reached 0, then waits sourceRateOfFire seconds
             // before the next hit.
-            if (!zombieParent.isDead && rateOfFire == 0)
+            if (!zombieParent.isDead && cooldown == 0)
             {
-                rateOfFire = zombieParent.sourceRateOfFire;
+                cooldown = zombieParent.sourceRateOfFire;
                 zombieParent.animator.SetTrigger("Attack");
                 GameManager.Instance.GetPlayerCtrl().Hurt(zombieParent.mAttackDamage, false); 
             }

@@ -11,7 +11,7 @@ public class ZombieSpawner : MonoBehaviour {
     public float TimeSpawn = 0.1f;               //Time Spawns one zombie
     public int MaxObject = 10;                  //The Max number of Zombies allowed to exist in the game world    
 
-    float timetemp;                              //Spawning cd record
+    float lastSpawnTime;                              //Spawning cd record
 
     int indexSpawn;                             //Zombie's id which will be spawned
 
@@ -23,7 +23,7 @@ public class ZombieSpawner : MonoBehaviour {
 
     void Start () {
         indexSpawn = Random.Range(0, Objectman.Length);
-        timetemp = Time.time;
+        lastSpawnTime = Time.time;
         // Start replaces the inspector values. The division is integer, so level 25 gives a base
         // of 6.
         TimeSpawn = 1.2f;
@@ -61,13 +61,13 @@ public class ZombieSpawner : MonoBehaviour {
 
         // The cap rises by one per 100 score; a base of 6 at score 250 allows 8. ObjectsNumber
         // counts every spawn and is not lowered when a zombie dies.
-        if ( (ObjectsNumber < MaxObject + (GameManager.Score / 100 ))&& (Time.time > timetemp + TimeSpawn) )
+        if ( (ObjectsNumber < MaxObject + (GameManager.Score / 100 ))&& (Time.time > lastSpawnTime + TimeSpawn) )
         {
-            timetemp = Time.time;                                        //Record spawning timestamp
+            lastSpawnTime = Time.time;                                        //Record spawning timestamp
             GameObject zombie =null;
 
             //The width of spawning is a square shape
-            Vector3 ZombieSpawnPosition = DetectGround(
+            Vector3 spawnPosition = DetectGround(
                 transform.position + 
                 new Vector3 (                    
                     Random.Range(-(int)transform.localScale.x, (int)transform.localScale.x), 0,
@@ -80,12 +80,12 @@ public class ZombieSpawner : MonoBehaviour {
 					// The pool is looked up by prefab name, so the pool must hold an entry with
 					// that name.
 					zombie = ObjectPooler.instance.GetPooledGameObject (ObjectBigMan [Random.Range (0, ObjectBigMan.Length)].name); //Spawn a zombie
-					zombie.transform.position = ZombieSpawnPosition;                                          //Spawning position
+					zombie.transform.position = spawnPosition;                                          //Spawning position
 					zombie.transform.localScale = Vector3.one;                                                //default scale
 					zombie.transform.rotation = Quaternion.identity;                                          //default rotation
 			} else {
 					zombie = ObjectPooler.instance.GetPooledGameObject (Objectman [indexSpawn].name); //Spawn a zombie
-					zombie.transform.position = ZombieSpawnPosition;                                          //Spawning position
+					zombie.transform.position = spawnPosition;                                          //Spawning position
 					zombie.transform.localScale = Vector3.one;                                                //default scale
 					zombie.transform.rotation = Quaternion.identity;                                          //default rotation
 			}
