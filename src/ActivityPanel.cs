@@ -82,10 +82,10 @@ public class ActivityPanel : MonoBehaviour
 
     public bool ActivityNeedShow()
     {
-        float kill = GameManager.KillZombieNum / GameManager.ActivityKillMaxNum;
+        float progress = GameManager.KillZombieNum / GameManager.ActivityKillMaxNum;
         // True only when progress has grown by more than 0.01, which is 1% of the maximum, past
         // what was last shown.
-        if (kill > LastShowKillValue + 0.01)
+        if (progress > LastShowKillValue + 0.01)
         {
             return true;
         }
@@ -119,14 +119,14 @@ public class ActivityPanel : MonoBehaviour
             float targetValue = GameManager.KillZombieNum / GameManager.ActivityKillMaxNum;
             if (targetValue > LastShowKillValue)
             {
-                float temp = LastShowKillValue;
+                float shownValue = LastShowKillValue;
                 // The bar steps by 0.001 every 10 ms or longer. Going from 0.2 to 0.5 takes 300
                 // steps, at least 3 seconds.
-                while (temp < targetValue)
+                while (shownValue < targetValue)
                 {
-                    temp += 0.001f;
-                    killZombieProgress.sliderValue = temp;
-                    allKillNum.text = (int)(GameManager.ActivityKillMaxNum * temp) + "";
+                    shownValue += 0.001f;
+                    killZombieProgress.sliderValue = shownValue;
+                    allKillNum.text = (int)(GameManager.ActivityKillMaxNum * shownValue) + "";
                     yield return new WaitForSeconds(0.01f);
                 }
             }

@@ -8,7 +8,7 @@ public class BallPanel : MonoBehaviour
 
     public Transform characterAnchor;
 
-    private Vector3 getMousePos = new Vector3();
+    private Vector3 pressMousePos = new Vector3();
 
     public UILabel characterName;
     public GameObject playButton;
@@ -142,7 +142,7 @@ public class BallPanel : MonoBehaviour
                 // Presses over an NGUI widget are ignored, so button taps do not start a swipe.
                 if (UICamera.hoveredObject == null)
                 {
-                    getMousePos = Input.mousePosition;
+                    pressMousePos = Input.mousePosition;
                     input = true;
                 }
             }
@@ -160,7 +160,7 @@ public class BallPanel : MonoBehaviour
             // A drag of more than 40 px left moves to the next ball and a drag right moves to the
             // previous one. Both are clamped to the list ends. Releasing earlier keeps the index,
             // but MoveToPoint still runs.
-            if ((Input.mousePosition.x - getMousePos.x) < -40)
+            if ((Input.mousePosition.x - pressMousePos.x) < -40)
             {
                 indexSelect += 1;
                 if (indexSelect >= playerBalls.Count - 1)
@@ -170,7 +170,7 @@ public class BallPanel : MonoBehaviour
                 input = true;
             }
 
-            if ((Input.mousePosition.x - getMousePos.x) > 40)
+            if ((Input.mousePosition.x - pressMousePos.x) > 40)
             {
                 indexSelect -= 1;
                 if (indexSelect <= 0)

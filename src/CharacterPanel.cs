@@ -8,7 +8,7 @@ public class CharacterPanel : MonoBehaviour
     public List<Character> playerPrefabs;
     public Transform characterAnchor;
     public Transform characterAnchorWorld;
-    Vector3 getMousePos;
+    Vector3 pressMousePos;
 
     public UILabel characterName;
     public GameObject commonBuyAnchor;
@@ -168,7 +168,7 @@ public class CharacterPanel : MonoBehaviour
         {
             if (Input.GetMouseButtonDown(0) && UICamera.hoveredObject == null)
             {
-                getMousePos = Input.mousePosition;
+                pressMousePos = Input.mousePosition;
                 input = true;
             }
             yield return 0;
@@ -180,7 +180,7 @@ public class CharacterPanel : MonoBehaviour
         bool input = false;
         while (!input)
         {
-            if (Input.mousePosition.x - getMousePos.x < -40)
+            if (Input.mousePosition.x - pressMousePos.x < -40)
             {
                 indexSelect++;
                 if (indexSelect >= players.Count - 1)
@@ -193,7 +193,7 @@ public class CharacterPanel : MonoBehaviour
                 input = true;
             }
 
-            if (Input.mousePosition.x - getMousePos.x > 40)
+            if (Input.mousePosition.x - pressMousePos.x > 40)
             {
                 indexSelect--;
                 if (indexSelect <= 0)

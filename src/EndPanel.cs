@@ -104,11 +104,11 @@ public class EndPanel : MonoBehaviour {
     {
             if (showAnim)
             {
-                int temp = 1;
-                while (temp < GameManager.KillZombieThisPlay)
+                int shownKills = 1;
+                while (shownKills < GameManager.KillZombieThisPlay)
                 {
-                    temp++;
-                    killZombieLabel.text = "x" + temp;
+                    shownKills++;
+                    killZombieLabel.text = "x" + shownKills;
                     yield return new WaitForSeconds(0.01f);
                 }
             }
@@ -121,11 +121,11 @@ public class EndPanel : MonoBehaviour {
     {
             if (showAnim)
             {
-                int temp = 1;
-                while (temp < GameManager.GetCoinThisPlay)
+                int shownCoins = 1;
+                while (shownCoins < GameManager.GetCoinThisPlay)
                 {
-                    temp++;
-                    getCoinLabel.text = "x" + temp;
+                    shownCoins++;
+                    getCoinLabel.text = "x" + shownCoins;
                     yield return new WaitForSeconds(0.01f);
                 }
             }
@@ -137,10 +137,10 @@ public class EndPanel : MonoBehaviour {
     IEnumerator UpdateLevelProgressData(bool showAnim)
     {
         PlayerLevelConfigItem levelItem = GameManager.Instance.GetPlayerLevelData(GameManager.PlayerLevel);
-        int targetScore = (int)((float)GameManager.Score / (float)levelItem.level_target * 100);
-        if (targetScore >= 100)
+        int levelPercent = (int)((float)GameManager.Score / levelItem.level_target * 100);
+        if (levelPercent >= 100)
         {
-            targetScore = 100;
+            levelPercent = 100;
             if (GameManager.PlayerLevel < GameManager.HighPlayerLevel)
             {
                 GameManager.PlayerLevel++;
@@ -165,19 +165,19 @@ public class EndPanel : MonoBehaviour {
 
         if (showAnim)
         {
-            int tempScore = 1;
+            int shownPercent = 1;
             SoundManager.Instance.PlaySoundByType(GameSoundType.LevelProgress);
-            while (tempScore < targetScore)
+            while (shownPercent < levelPercent)
             {
-                tempScore++;
-                levelscoreLabel.text = string.Format(Language.Get("LABEL_LEVEL_COMPLETE", true), tempScore);
+                shownPercent++;
+                levelscoreLabel.text = string.Format(Language.Get("LABEL_LEVEL_COMPLETE", true), shownPercent);
                 yield return new WaitForSecondsRealtime(0.01f);
             }
         }
-        levelscoreLabel.text = string.Format(Language.Get("LABEL_LEVEL_COMPLETE", true), targetScore);
+        levelscoreLabel.text = string.Format(Language.Get("LABEL_LEVEL_COMPLETE", true), levelPercent);
         levelscoreLabel.GetComponent<TweenScale>().Reset();
         levelscoreLabel.GetComponent<TweenScale>().enabled = true;
-        if (targetScore >= 100)
+        if (levelPercent >= 100)
         {
             SoundManager.Instance.PlaySoundByType(GameSoundType.LevelUp);
 
@@ -223,20 +223,20 @@ public class EndPanel : MonoBehaviour {
     }
     void UpdateGiftBanner()
     {
-        System.TimeSpan t = GameManager.Instance.GetTimeToNextSpin();
-        bool flag = true;
-        string str = string.Empty;
-        if (t.TotalSeconds > 0)
+        System.TimeSpan wait = GameManager.Instance.GetTimeToNextSpin();
+        bool giftReady = true;
+        string giftText = string.Empty;
+        if (wait.TotalSeconds > 0)
         {
-            flag = false;
-            t += System.TimeSpan.FromMinutes(1); 
-            if (t.Hours > 0)
+            giftReady = false;
+            wait += System.TimeSpan.FromMinutes(1); 
+            if (wait.Hours > 0)
             {
-                str = string.Format("FREE GIFT IN TIME {0} H {1} M", t.Hours, t.Minutes);
+                giftText = string.Format("FREE GIFT IN TIME {0} H {1} M", wait.Hours, wait.Minutes);
             }
             else
             {
-                str = string.Format("FREE GIFT IN TIME {0} M", t.Minutes);
+                giftText = string.Format("FREE GIFT IN TIME {0} M", wait.Minutes);
             }
             if (Random.Range(0, 5) < 3)
             {
@@ -249,12 +249,12 @@ public class EndPanel : MonoBehaviour {
         }
         else 
         {
-            flag = true;
-            str = "Free Gift";
+            giftReady = true;
+            giftText = "Free Gift";
             showGift = true;
         }
-        giftButton.SetActive(flag);
-        giftLable.text = str;
+        giftButton.SetActive(giftReady);
+        giftLable.text = giftText;
 
         if (showGift)
         {
@@ -382,9 +382,9 @@ public class EndPanel : MonoBehaviour {
     }
     public void BtnGameShare()
     {
-        string geturl = "https://play.google.com/store/apps/details?id=com.jalvano.SmashZombieTown";
-        string getimg = Path.Combine(Application.persistentDataPath, "Icon.png");
-        SDKManager.Instance.DF_ShareWithPic("Smash Zombie Town! Top is " + GameManager.HighScore, geturl, getimg);
+        string storeUrl = "https://play.google.com/store/apps/details?id=com.jalvano.SmashZombieTown";
+        string iconPath = Path.Combine(Application.persistentDataPath, "Icon.png");
+        SDKManager.Instance.DF_ShareWithPic("Smash Zombie Town! Top is " + GameManager.HighScore, storeUrl, iconPath);
     }
     public IEnumerator ShowShareUI()
     {

@@ -28,7 +28,7 @@ public class GamePanel : MonoBehaviour {
 	/// Score thresholds for mBadges, in ascending order. Entry i unlocks mBadges[i], so both arrays
 	/// must stay aligned and the order must not change.
 	/// </summary>
-	private int[] badgeNum = new int[7]{15, 45, 100, 160, 260, 400, 680};
+	private int[] badgeScores = new int[7]{15, 45, 100, 160, 260, 400, 680};
 
 	// Use this for initialization
 	void Start () {
@@ -92,8 +92,8 @@ public class GamePanel : MonoBehaviour {
 		}
 		// Stops at the first threshold not reached, so every later badge stays hidden. A score of
 		// 120 shows the first three badges.
-		for (int i = 0; i < badgeNum.Length; i++) {
-			if(score >= badgeNum[i]){
+		for (int i = 0; i < badgeScores.Length; i++) {
+			if(score >= badgeScores[i]){
 				mBadges [i].SetActive (true);
 			} else {
 				break;

@@ -26,7 +26,7 @@ public class MenuPanel : MonoBehaviour
 	/// Rewards for the seven-day cycle. Values of 100 or more are paid as coins and smaller ones as
 	/// keys, so slot 2 gives 15 keys and slot 6 gives 30 keys.
 	/// </summary>
-	private int[] getDailyGiftNum = new int[7]{300, 500, 15, 800, 1000, 1200, 30};
+	private int[] dailyGiftRewards = new int[7]{300, 500, 15, 800, 1000, 1200, 30};
 
 
 	// Use this for initialization
@@ -145,10 +145,10 @@ public class MenuPanel : MonoBehaviour
 			return;
 		}
 		getGiftNums = getGiftNums % 7;
-		if (getDailyGiftNum [getGiftNums] >= 100) {
-			GameManager.Instance.UpdateCoin (getDailyGiftNum [getGiftNums]);
+		if (dailyGiftRewards [getGiftNums] >= 100) {
+			GameManager.Instance.UpdateCoin (dailyGiftRewards [getGiftNums]);
 		} else {
-			GameManager.Instance.UpdateKey (getDailyGiftNum [getGiftNums]);
+			GameManager.Instance.UpdateKey (dailyGiftRewards [getGiftNums]);
 		}
 
 		DailyGetIcons [getGiftNums].GetComponent<TweenScale> ().Reset ();

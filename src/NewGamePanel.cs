@@ -19,22 +19,22 @@ public class NewGamePanel : MonoBehaviour {
 	void Start () {
 
 		// Thresholds are checked from highest to lowest.
-		int[] radom = new int[3]{65, 35, 0};
-		string radomStr = string.Empty;
-		if (radomStr != string.Empty) {
-			string[] radomArray = radomStr.Split(',');
-			for(int i = 0; i < radomArray.Length; i++){
-				radom[i] = int.Parse(radomArray[i]);
+		int[] thresholds = new int[3]{65, 35, 0};
+		string thresholdsText = string.Empty;
+		if (thresholdsText != string.Empty) {
+			string[] thresholdParts = thresholdsText.Split(',');
+			for(int i = 0; i < thresholdParts.Length; i++){
+				thresholds[i] = int.Parse(thresholdParts[i]);
 			}
 		}
-		// temp is 0 to 99. Values 65 to 99 (35%) show obj1, 35 to 64 (30%) show obj2, and 0 to 34
+		// roll is 0 to 99. Values 65 to 99 (35%) show obj1, 35 to 64 (30%) show obj2, and 0 to 34
 		// (35%) show obj3.
-		int temp = UnityEngine.Random.Range (0, 100);
-		if (temp >= radom [0]) {
+		int roll = UnityEngine.Random.Range (0, 100);
+		if (roll >= thresholds [0]) {
 			obj1.SetActive (true);
 			obj2.SetActive (false);
 			obj3.SetActive (false);
-		} else if (temp >= radom[1]) {
+		} else if (roll >= thresholds[1]) {
 			obj1.SetActive (false);
 			obj2.SetActive (true);
 			obj3.SetActive (false);

@@ -71,7 +71,7 @@ public class PrizePanel : MonoBehaviour
 	/// </summary>
 	private int randBonus = 999;
 	private Dictionary<string, Character> characterPrefabs = new Dictionary<string, Character>();
-	private List<string> randSeeds;
+	private List<string> randCharacterIds;
 	private string prizeTxt = string.Empty;
 	private bool randCharacter;
 	private string randCharacterId;
@@ -80,8 +80,8 @@ public class PrizePanel : MonoBehaviour
 	private void Start()
 	{
 		characterPrefabs.Clear();
-		randSeeds = new List<string>();
-		foreach (Character c in characters) { characterPrefabs[c.id] = c; randSeeds.Add(c.id); }
+		randCharacterIds = new List<string>();
+		foreach (Character c in characters) { characterPrefabs[c.id] = c; randCharacterIds.Add(c.id); }
 	}
 
 	public void Show()
@@ -147,13 +147,13 @@ public class PrizePanel : MonoBehaviour
 		}
 		else
 		{
-			TimeSpan tsTemp = GameManager.Instance.GetTimeToNextSpin();
-			if (tsTemp.TotalSeconds > 0)
+			TimeSpan timeToNextSpin = GameManager.Instance.GetTimeToNextSpin();
+			if (timeToNextSpin.TotalSeconds > 0)
 			{
 				// Only the hours component is shown, so a wait of a day or more would lose its
 				// days.
-				timeLabel.text = string.Format("{0:D2}", tsTemp.Hours) + ":" + string.Format("{0:D2}", tsTemp.Minutes) + ":" + string.Format("{0:D2}", tsTemp.Seconds);
-				timeUILabel.text = string.Format("{0:D2}", tsTemp.Hours) + ":" + string.Format("{0:D2}", tsTemp.Minutes) + ":" + string.Format("{0:D2}", tsTemp.Seconds);
+				timeLabel.text = string.Format("{0:D2}", timeToNextSpin.Hours) + ":" + string.Format("{0:D2}", timeToNextSpin.Minutes) + ":" + string.Format("{0:D2}", timeToNextSpin.Seconds);
+				timeUILabel.text = string.Format("{0:D2}", timeToNextSpin.Hours) + ":" + string.Format("{0:D2}", timeToNextSpin.Minutes) + ":" + string.Format("{0:D2}", timeToNextSpin.Seconds);
 			}
 			else
 			{
@@ -191,9 +191,9 @@ public class PrizePanel : MonoBehaviour
 		{
 			Destroy(character.gameObject);
 		}
-		// Start fills randSeeds and characterPrefabs from characters, so every id drawn has its
+		// Start fills randCharacterIds and characterPrefabs from characters, so every id drawn has its
 		// prefab; an empty characters list makes this throw.
-		randCharacterId = randSeeds[UnityEngine.Random.Range(0, randSeeds.Count)];
+		randCharacterId = randCharacterIds[UnityEngine.Random.Range(0, randCharacterIds.Count)];
 		character = Instantiate(characterPrefabs[randCharacterId]);
 		character.transform.parent = prizeBoxAncthor.transform;
 		character.transform.localPosition = new Vector3(0, -0.1f, 0);

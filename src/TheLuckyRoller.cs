@@ -31,7 +31,7 @@ public class TheLuckyRoller : MonoBehaviour {
 	/// Weights pair with rewardAngles by index and sum to 1000, matching Random.Range(0, 1000);
 	/// e.g. a roll of 250 lands on index 2.
 	/// </summary>
-	private int[] rewardAngleRadio = { 2,200, 400, 200, 48 ,150};
+	private int[] rewardAngleWeights = { 2,200, 400, 200, 48 ,150};
 
 	private int[] bouns = { 0, 200, 1, 500, 20 ,3};
 
@@ -111,11 +111,11 @@ public class TheLuckyRoller : MonoBehaviour {
 
 
 		isRollByAds = isByAds;
-		int rand = Random.Range (0, 1000);
-		int temp = 0;
-		for (int i = 0; i < rewardAngleRadio.Length; i++) {
-			temp += rewardAngleRadio [i];
-			if (rand < temp) {
+		int roll = Random.Range (0, 1000);
+		int weightSum = 0;
+		for (int i = 0; i < rewardAngleWeights.Length; i++) {
+			weightSum += rewardAngleWeights [i];
+			if (roll < weightSum) {
 				randIndex = i;
 				break;
 			} 
