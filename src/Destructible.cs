@@ -54,11 +54,6 @@ public class Destructible : Avatar
             {
                 lScale = meshRenderer.bounds.size;
             }
-            else if (base.gameObject.GetComponent<Renderer>() != null)
-            {
-                meshRenderer = base.gameObject.GetComponent<Renderer>();
-                lScale = base.gameObject.GetComponent<Renderer>().bounds.size;
-            }
 
             // The floor sits 0.1 above the object, sized to its renderer's footprint (1 by 1
             // without one), under the same parent.
